@@ -1,0 +1,158 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
+{
+	public MultiLevelContainer multiLevelContainer;
+
+	public TextMeshProUGUI timeNumber;
+
+	public TextMeshProUGUI levelText;
+
+	public TextMeshProUGUI floorText;
+
+	public TextMeshProUGUI optimalText;
+
+	public TextMeshProUGUI levelUpAddText;
+
+	private UnityAction _selectAction;
+
+	public Image progressBar;
+
+	public Image progressBarTotal;
+
+	public Button levelButton;
+
+	public GameObject buttonActive;
+
+	public GameObject buttonDisabled;
+
+	public TextMeshProUGUI buttonActiveText;
+
+	public TextMeshProUGUI buttonDisabledText;
+
+	public int multiAdd;
+
+	public TextMeshProUGUI capacityText;
+
+	public TextMeshProUGUI levelUpTimeAdd;
+
+	public TextMeshProUGUI capacityNowText;
+
+	public TextMeshProUGUI durationNowText;
+
+	public PopUpElevator()
+	{
+	}
+
+	public void SetMultiLevel(int pLevel)
+	{
+		this.OnMoneyUpdate();
+	}
+
+	public void InitPopUp(UnityAction pAction)
+	{
+		this._selectAction = pAction;
+		this.OnMoneyUpdate();
+		this.multiLevelContainer.SetVisible(false);
+	}
+
+	public void LevelUp()
+	{
+		if (this._selectAction != null)
+		{
+			this._selectAction();
+		}
+		this.OnMoneyUpdate();
+	}
+
+	public void UpdateButtons()
+	{
+		this.capacityText.text = Singleton<FloorManager>.Instance.elevatorLevel + "x";
+		string translation = I2.Loc.LocalizationManager.GetTranslation("LEVEL", true, 0, true, false, null, null);
+		if (Singleton<FloorManager>.Instance.elevatorLevel >= Singleton<FloorManager>.Instance.maxElevatorLevels)
+		{
+			this.levelText.text = translation + " MAX";
+		}
+		else
+		{
+			this.levelText.text = translation + " " + Singleton<FloorManager>.Instance.elevatorLevel;
+		}
+		float num = Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart;
+		num -= Singleton<FloorManager>.Instance.elevatorAscentDuration + Singleton<FloorManager>.Instance.elevatorDescentDuration;
+		num /= 350f;
+		this.progressBarTotal.fillAmount = num;
+		this.progressBar.fillAmount = 1f - num;
+		if (Singleton<FloorManager>.Instance.elevatorLevel < Singleton<FloorManager>.Instance.maxElevatorLevels)
+		{
+			int num2 = Singleton<FloorManager>.Instance.elevatorLevel + 1;
+			if (num2 > Singleton<FloorManager>.Instance.maxElevatorLevels)
+			{
+				num2 = Singleton<FloorManager>.Instance.maxElevatorLevels;
+			}
+			int elevatorAscentDuration = Singleton<ValueLibrary>.Instance.GetElevatorAscentDuration(num2);
+			int num3 = Singleton<FloorManager>.Instance.elevatorAscentDuration - elevatorAscentDuration;
+			int elevatorDescentDuration = Singleton<ValueLibrary>.Instance.GetElevatorDescentDuration(num2);
+			int num4 = Singleton<FloorManager>.Instance.elevatorDescentDuration - elevatorDescentDuration;
+			if (Singleton<FloorManager>.Instance.elevatorLevel > 350)
+			{
+				this.levelUpTimeAdd.text = "MAX";
+			}
+			else
+			{
+				this.levelUpTimeAdd.text = "-" + (num3 + num4) * 10 + "ms";
+			}
+			this.levelUpAddText.text = "+1";
+		}
+		else
+		{
+			this.levelUpAddText.text = "MAX";
+			this.levelUpTimeAdd.text = "MAX";
+		}
+		if (Singleton<FloorManager>.Instance.elevatorLevel >= Singleton<FloorManager>.Instance.maxElevatorLevels)
+		{
+			this.buttonActive.SetActive(false);
+			this.buttonDisabled.SetActive(false);
+		}
+		else if (Singleton<FloorManager>.Instance.currentMoney.IsGreaterOrEqual(Singleton<FloorManager>.Instance.currentElevatorCost) && Singleton<FloorManager>.Instance.elevatorLevel < Singleton<FloorManager>.Instance.maxElevatorLevels)
+		{
+			this.buttonActive.SetActive(true);
+			this.buttonDisabled.SetActive(false);
+		}
+		else
+		{
+			this.buttonActive.SetActive(false);
+			this.buttonDisabled.SetActive(true);
+		}
+		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP", true, 0, true, false, null, null);
+		this.buttonActiveText.text = string.Concat(new string[]
+		{
+			"<sprite=0>",
+			Singleton<FloorManager>.Instance.currentElevatorCost.GetNumberString(false),
+			"<br>",
+			translation2
+		});
+		this.buttonDisabledText.text = this.buttonActiveText.text;
+		this.capacityNowText.text = Singleton<FloorManager>.Instance.elevatorLevel.ToString();
+		int num5 = Mathf.Min((Singleton<FloorManager>.Instance.elevatorLevel - 1) * Mathf.RoundToInt(Singleton<ValueLibrary>.Instance.mallLibrary.timereductionElevator * 100f), 350);
+		this.durationNowText.text = ToolCollection.StepsToTime(Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart - num5, true);
+		this.timeNumber.text = this.durationNowText.text;
+	}
+
+	private void OnEnable()
+	{
+		FloorManager.MoneyUpdated += new FloorManager.UpdateAction(this.OnMoneyUpdate);
+	}
+
+	private void OnDisable()
+	{
+		FloorManager.MoneyUpdated -= new FloorManager.UpdateAction(this.OnMoneyUpdate);
+	}
+
+	public void OnMoneyUpdate()
+	{
+		this.UpdateButtons();
+	}
+}

@@ -1,0 +1,11 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ProductComboItem : MonoBehaviour {
+
+    public TextMeshProUGUI multiplier;
+    public Image multiplierImage;
+    public Image productImage;
+    public Image forbiddenImage;
+}
