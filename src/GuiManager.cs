@@ -7,10 +7,11 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 [System.Serializable]
-public class BoosterIcon
+public class BoosterIcon : MonoBehaviour
 {
     public Button button;
     public Text time;
+    public TextMeshProUGUI timeText, multiText;
 }
 public class GuiManager : Singleton<GuiManager>, IBeginDragHandler, IEndDragHandler, IDragHandler {
 

@@ -417,7 +417,7 @@ public class FloorManager : Singleton<FloorManager>
             {
                 groundFloor.entranceDoor.doorOutline.SetActive(false);
                 hasAdvertizement = true;
-                groundFloor.entranceDoor.Init(50);
+                groundFloor.entranceDoor.Init(50, false);
                 openMallButton.gameObject.SetActive(false);
             });
         }

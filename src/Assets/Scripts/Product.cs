@@ -12,7 +12,7 @@ public class Product : MonoBehaviour
     private int _productNumber = -1;
     private int _segmentNumber =  -1;
 
-    public void Init(int pSteps, Vector3 pTarget, System.Action pCallBack)
+    public void Init(int pSteps, Vector3 pTarget, System.Action pCallBack = null)
     {
         _stepper = new Stepper(pSteps, false, (Deactivate), (Step));
         this._callBack = pCallBack;

@@ -14,7 +14,7 @@ public class PushNotificationManager : Singleton<PushNotificationManager>
     void Start()
     {
         pushNotificationSet = false;
-        NotificationManager.CancelAll();   
+        Assets.SimpleAndroidNotifications.NotificationManager.CancelAll();   
     }
 
     public void OnApplicationFocus(bool pFocus)
@@ -22,7 +22,7 @@ public class PushNotificationManager : Singleton<PushNotificationManager>
         if (pFocus)
         {
             pushNotificationSet = false;
-            NotificationManager.CancelAll();
+            Assets.SimpleAndroidNotifications.NotificationManager.CancelAll();
         }
         else
         {
@@ -35,16 +35,16 @@ public class PushNotificationManager : Singleton<PushNotificationManager>
         if (!pushNotificationSet && Singleton<SaveGameManager>.Instance.notificationsEnabled)
         {
             pushNotificationSet = true;
-            NotificationManager.Send(TimeSpan.FromDays(1), "Idle Shop Empire", "Collect your idle cash!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
-            NotificationManager.Send(TimeSpan.FromDays(3), "Idle Shop Empire", "Collect your idle cash!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
-            NotificationManager.Send(TimeSpan.FromDays(7), "Idle Shop Empire", "Your customers miss you!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
+            Assets.SimpleAndroidNotifications.NotificationManager.Send(TimeSpan.FromDays(1), "Idle Shop Empire", "Collect your idle cash!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
+            Assets.SimpleAndroidNotifications.NotificationManager.Send(TimeSpan.FromDays(3), "Idle Shop Empire", "Collect your idle cash!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
+            Assets.SimpleAndroidNotifications.NotificationManager.Send(TimeSpan.FromDays(7), "Idle Shop Empire", "Your customers miss you!", new Color(1, 0.3f, 0.15f), NotificationIcon.Heart);
 
             if (PlayerPrefs.HasKey("megaCoinsTimeFree"))
             {
                 Singleton<SaveGameManager>.Instance.CalculateMegaCoinTimeFree();
 
                 TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeftFree);
-                NotificationManager.Send(
+                Assets.SimpleAndroidNotifications.NotificationManager.Send(
                     time, "Idle Shop Empire", "Free Mega Coins are available!", new Color(1, 0.3f, 0.15f),
                     NotificationIcon.Dollar);
             }

@@ -81,6 +81,8 @@ public class CustomerPopUp : Singleton<CustomerPopUp>
     {
         if (firstOpen)
         {
+            CreatePopUp();
+            UpdatePopUp();
             ResetScrollPosition();
             firstOpen = false;
         }

@@ -162,7 +162,7 @@ public static class ToolCollection {
         return tString;
     }
 
-    public static string ToReadableString(System.TimeSpan pSpan, bool pSeconds = true)
+    public static string ToReadableString(this System.TimeSpan pSpan, bool pSeconds = true)
     {
         string formatted = string.Empty; ;
         if (pSeconds)

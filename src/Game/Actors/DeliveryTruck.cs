@@ -1,0 +1,78 @@
+// The game's own delivery truck at the elevator's base (missing from the first commit): drives in while the elevator
+// comes down, unloads the delivery box into the elevator, drives off; on Steppers.
+using UnityEngine;
+
+public class DeliveryTruck : MonoBehaviour
+{
+    public Transform boxPoint;
+    public Vector3 enterOffset = new Vector3(-80.0f, 0.0f, 0.0f);
+    public Vector3 exitOffset = new Vector3(80.0f, 0.0f, 0.0f);
+    public int driveOffSteps = 150;
+    public int boxSteps = 50;
+
+    private Vector3 _parkPosition;
+    private Stepper _driveStepper;
+    private Stepper _boxStepper;
+    private PolyLine _drivePath;
+    private PolyLine _boxPath;
+
+    private void Awake()
+    {
+        _parkPosition = transform.localPosition;
+    }
+
+    public void EnterAnimation()
+    {
+        Drive(_parkPosition + enterOffset, _parkPosition, FloorManager.Instance.elevatorDescentDuration, LeanTweenType.easeOutSine);
+    }
+
+    public void MakeBoxAnimation()
+    {
+        if (_boxStepper != null)
+        {
+            _boxStepper.CancelStepper();
+        }
+
+        Elevator tElevator = FloorManager.Instance.elevator;
+        DeliveryBox tBox = tElevator.deliveryBox.GetComponent<DeliveryBox>();
+        tBox.SetLayer(true);
+
+        _boxPath = new PolyLine();
+        _boxPath._points = new Vector3[] { boxPoint.position, tElevator.boxPosition.position };
+        tElevator.deliveryBox.position = boxPoint.position;
+
+        _boxStepper = new Stepper(boxSteps, false, () =>
+        {
+            _boxStepper = null;
+            tElevator.deliveryBox.position = tElevator.boxPosition.position;
+            tBox.SetLayer(false);
+            Drive(_parkPosition, _parkPosition + exitOffset, driveOffSteps, LeanTweenType.easeInSine);
+        }, () =>
+        {
+            // The elevator may already be on its way up: follow it.
+            _boxPath._points[1] = tElevator.boxPosition.position;
+            tElevator.deliveryBox.position = _boxPath.GetPointOnPathPercent(_boxStepper.GetPercentComplete(LeanTweenType.easeInOutSine));
+        });
+    }
+
+    private void Drive(Vector3 pFrom, Vector3 pTo, int pSteps, LeanTweenType pTweenType)
+    {
+        if (_driveStepper != null)
+        {
+            _driveStepper.CancelStepper();
+        }
+
+        _drivePath = new PolyLine();
+        _drivePath._points = new Vector3[] { pFrom, pTo };
+        transform.localPosition = pFrom;
+
+        _driveStepper = new Stepper(pSteps, false, () =>
+        {
+            _driveStepper = null;
+            transform.localPosition = pTo;
+        }, () =>
+        {
+            transform.localPosition = _drivePath.GetPointOnPathPercent(_driveStepper.GetPercentComplete(pTweenType));
+        });
+    }
+}

@@ -1,0 +1,10 @@
+// The game's own type (missing from the first commit): the speed booster record saved as JSON under 'BOOSTERTIME'.
+using System;
+
+[Serializable]
+public class BoosterTime
+{
+    public string timestamp;
+    public int duration;
+    public int factor;
+}

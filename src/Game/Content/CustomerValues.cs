@@ -1,0 +1,8 @@
+// The game's own per customer group values (missing from the first commit): an element of MallLibrary.allCustomerValues.
+using System;
+
+[Serializable]
+public class CustomerValues
+{
+    public BigMoney customerBuyCostBig;
+}

@@ -1,0 +1,16 @@
+// The game's own sale prices of one product segment (missing from the first commit): an element of MallLibrary.productSellCost.
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class ProductSellCost
+{
+    public List<string> sellCosts = new List<string>();
+
+    public BigMoney GetBigMoneyValue(int pIndex)
+    {
+        BigMoney tValue = new BigMoney();
+        tValue.CreateFromString(sellCosts[pIndex]);
+        return tValue;
+    }
+}

@@ -1,0 +1,10 @@
+// The game's own picture set of one tier (missing from the first commit): an element of ContentManager.bigSprites.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class SpriteSet
+{
+    public List<Sprite> sprites = new List<Sprite>();
+}
