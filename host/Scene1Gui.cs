@@ -2,7 +2,6 @@
 // GuiManager, the HUD, the world-anchored HUD buttons, the pop-ups with their items and prefabs, the notice
 // panels and the tutorial panel. Pop-ups start inactive; each handler the scene calls sits on a button named
 // after it (persistent call, so copies keep it).
-using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

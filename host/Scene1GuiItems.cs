@@ -169,7 +169,8 @@ public static partial class Scene1Gui
         return tRoot;
     }
 
-    // NotificationManager with a panel for each notice the code asks for (MakeNotification's names).
+    // NotificationManager with a panel for each notice the code asks for (MakeNotification's names); no code asks
+    // for a NotificationCustomers panel.
     static void BuildNotifications(Transform pCanvas)
     {
         Notifications = SceneKit.Make<NotificationManager>("Notifications", pCanvas, true);
@@ -189,15 +190,10 @@ public static partial class Scene1Gui
         tProduct.product = Picture(tProduct.transform, "Product");
         tProduct.productName = Label(tProduct.transform, "ProductName");
 
-        NotificationCustomers tCustomers = SceneKit.Add<NotificationCustomers>(Notice(tRoot, "NewCustomers", "New customers are coming:"));
-        tCustomers.customers = Pictures(tCustomers.transform, "Customer");
-        tCustomers.customerName = Label(tCustomers.transform, "CustomerName");
-
         Notifications.allNotifications = new[]
         {
             tMegaCoins.gameObject,
             tProduct.gameObject,
-            tCustomers.gameObject,
             Notice(tRoot, "NewMall", "A new mall is available! Open it with the mall button."),
             Notice(tRoot, "TopFloor", "You built the top floor of this mall!"),
             Notice(tRoot, "JokerBooster", "The joker is on its way: a customer who always buys."),

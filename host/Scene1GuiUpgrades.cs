@@ -38,14 +38,15 @@ public static partial class Scene1Gui
         BuildProductPopUp(pCanvas);
     }
 
-    // The level-up button of an upgrade pop-up: its active and disabled faces with their price texts.
+    // The level-up button of an upgrade pop-up (its active face, shown while affordable) and beside it the disabled
+    // face (not a button), each with the price text.
     static Button LevelUpButton(Transform pParent, UnityEngine.Events.UnityAction pHandler, out GameObject pActive, out GameObject pDisabled,
         out TextMeshProUGUI pActiveText, out TextMeshProUGUI pDisabledText)
     {
         Button tButton = Handler(pParent, pHandler);
-        pActive = Ui("ButtonActive", tButton.transform).gameObject;
-        pActiveText = Label(pActive.transform, "ButtonActiveText");
-        pDisabled = Ui("ButtonDisabled", tButton.transform).gameObject;
+        pActive = tButton.gameObject;
+        pActiveText = Label(tButton.transform, "ButtonActiveText");
+        pDisabled = Ui("ButtonDisabled", pParent).gameObject;
         pDisabledText = Label(pDisabled.transform, "ButtonDisabledText");
         return tButton;
     }

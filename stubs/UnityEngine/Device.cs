@@ -75,7 +75,8 @@ namespace UnityEngine
         public FieldType GetStatic<FieldType>(string pFieldName)
         {
             Print(mClassName + "." + pFieldName, null);
-            return Answer<FieldType>(pFieldName);
+            // A string constant answers its own name (Intent.ACTION_SEND: "android.content.Intent.ACTION_SEND").
+            return typeof(FieldType) == typeof(string) ? (FieldType)(object)(mClassName + "." + pFieldName) : Answer<FieldType>(pFieldName);
         }
 
         public ReturnType CallStatic<ReturnType>(string pMethodName, params object[] pArgs)

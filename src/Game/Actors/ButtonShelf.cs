@@ -12,5 +12,15 @@ public class ButtonShelf : MonoBehaviour
     public void Init(FloorBase pFloor)
     {
         _floor = pFloor;
+        button.onClick.AddListener(TutorialCallBack);
+    }
+
+    // The tutorial's step after the product: the first look at the stock lets the elevator's step follow.
+    private void TutorialCallBack()
+    {
+        if (Singleton<FloorManager>.Instance.tutorialCounter == 1)
+        {
+            Singleton<FloorManager>.Instance.tutorialCounter++;
+        }
     }
 }

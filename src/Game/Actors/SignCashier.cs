@@ -22,7 +22,17 @@ public class SignCashier : MonoBehaviour
     {
         _floor = pFloor;
         GetComponent<Button>().onClick.AddListener(pAction);
+        GetComponent<Button>().onClick.AddListener(TutorialCallBack);
         timeEffectText.gameObject.SetActive(false);
+    }
+
+    // The tutorial's step after the elevator: the first look at the cashier lets the new floor's step follow.
+    private void TutorialCallBack()
+    {
+        if (Singleton<FloorManager>.Instance.tutorialCounter == 3)
+        {
+            Singleton<FloorManager>.Instance.tutorialCounter++;
+        }
     }
 
     public void MakeTimeEffect(string pText)
