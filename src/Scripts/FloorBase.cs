@@ -765,7 +765,7 @@ public class FloorBase : MonoBehaviour {
     spawn.gameObject.GetComponent<Product>().SetSortingOrder(maxProductsInShelf + 1);
   }
 
-  public void Restock() { return;
+  public void Restock() {
     if (productQuantity < stockLevel) {
       int canAdd = stockLevel - productQuantity;
       int realAdd = 0;

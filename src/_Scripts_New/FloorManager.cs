@@ -368,7 +368,7 @@ public class FloorManager : Singleton<FloorManager>
         Singleton<SaveGameManager>.Instance.LoadMall();
         Singleton<SaveGameManager>.Instance.LoadUnlocked();
         PlayerPrefs.SetString("InstallDate", PlayerPrefs.GetString("InstallDate", DateTime.UtcNow.ToBinary().ToString()));
-//        installDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("InstallDate")));
+        installDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("InstallDate")));
         SingletonPermanent<GameManager>.Instance.LoadPremium();
 
 
