@@ -172,7 +172,7 @@ public static class Commands
                 tOut.Append(PathOf(tObject)).Append(": ").Append(tText).Append('\n');
             }
             Button tButton = tObject.GetComponent<Button>();
-            if (tButton != null && tButton.interactable)
+            if (tButton != null && tButton.interactable && !Covered(tObject))
             {
                 tButtons.Add(NameOf(tObject));
             }
@@ -197,11 +197,27 @@ public static class Commands
                 continue;
             }
             Button tButton = tObject.GetComponent<Button>();
-            if (tButton != null && tButton.interactable)
+            if (tButton != null && tButton.interactable && !Covered(tObject))
             {
                 yield return tButton;
             }
         }
+    }
+
+    // Whether an active cover (a lock or a disabled state drawn on top) lies over the object: Unity's raycast stops there.
+    static bool Covered(GameObject pObject)
+    {
+        for (Transform tTransform = pObject.transform; tTransform.parent != null; tTransform = tTransform.parent)
+        {
+            foreach (Transform tSibling in tTransform.parent)
+            {
+                if (tSibling != tTransform && tSibling.gameObject.activeSelf && tSibling.GetComponent<RaycastCover>() != null)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     static string TextOf(GameObject pObject)

@@ -226,4 +226,16 @@ public static partial class Scene1Gui
         pObject.SetActive(false);
         return pObject;
     }
+
+    // A cover drawn over its siblings (a lock or a disabled state): while active, their buttons take no clicks.
+    static GameObject Cover(Transform pParent, string pName)
+    {
+        return SceneKit.Make<RaycastCover>(pName, pParent, true).gameObject;
+    }
+}
+
+// The start's stand-in for a full-size Image drawn on top: Unity's raycast stops at it, so the buttons beside it
+// (its siblings and theirs) can't be clicked while it is active.
+public class RaycastCover : MonoBehaviour
+{
 }

@@ -213,7 +213,7 @@ public static partial class Scene1Gui
         BoosterItem tDouble = Booster(tContent, "DoubleSpeedItem", "2x speed (watch a video)", 2);
         Button tDoubleButton = Handler(tDouble.transform, tPopUp.SetDoubleWarpButton, "Watch video");
         tPopUp.doubleButton = tDoubleButton.gameObject;
-        tPopUp.disabledDouble = Inactive(Ui("DisabledDouble", tDouble.transform).gameObject);
+        tPopUp.disabledDouble = Inactive(Cover(tDouble.transform, "DisabledDouble"));
         tPopUp.availableDouble = Label(tPopUp.disabledDouble.transform, "AvailableDouble");
 
         Transform tMega = Ui("MegaBoosters", tContent);
@@ -222,12 +222,12 @@ public static partial class Scene1Gui
         tPopUp.tripleSpeedItem = Booster(tMega, "TripleSpeedItem", "3x speed", 3);
         Handler(tPopUp.tripleSpeedItem.transform, tPopUp.SetTimeWarpTripple, "MC 1");
         Handler(tPopUp.tripleSpeedItem.transform, tPopUp.SetTrippleWarpButton);
-        tPopUp.disabledTriple = Inactive(Ui("DisabledTriple", tPopUp.tripleSpeedItem.transform).gameObject);
+        tPopUp.disabledTriple = Inactive(Cover(tPopUp.tripleSpeedItem.transform, "DisabledTriple"));
         tPopUp.availableTriple = Label(tPopUp.disabledTriple.transform, "AvailableTriple");
 
         tPopUp.quadSpeedItem = Booster(tMega, "QuadSpeedItem", "4x speed", 3);
         Handler(tPopUp.quadSpeedItem.transform, tPopUp.SetTimeWarpMega, "MC 2");
-        tPopUp.disabled4X = Inactive(Ui("Disabled4X", tPopUp.quadSpeedItem.transform).gameObject);
+        tPopUp.disabled4X = Inactive(Cover(tPopUp.quadSpeedItem.transform, "Disabled4X"));
         tPopUp.available4X = Label(tPopUp.disabled4X.transform, "Available4X");
 
         BoosterItem tSpinner = Booster(tMega, "SpinnerItem", "Sign spinner: +25% sales", 3);
@@ -247,7 +247,7 @@ public static partial class Scene1Gui
         tItem.minFloor = pMinFloor;
         tItem.minMall = 1;
         Label(tItem.transform, "Info", pInfo);
-        tItem.overlay = Ui("Overlay", tItem.transform).gameObject;
+        tItem.overlay = Cover(tItem.transform, "Overlay");
         tItem.unlockText = Label(tItem.overlay.transform, "UnlockText");
         return tItem;
     }

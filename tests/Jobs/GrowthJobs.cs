@@ -63,7 +63,13 @@ public class GrowthJobs
         Play.Do("click RemovePopUps", "click DoublePopUp", "click SetDoubleWarpButton", "wait 2");
         Assert.Contains("MultiText: x2", Play.Do("show SpeedIcon"));
         Coins = 10;
-        foreach (string tBooster in new[] { "SetTimeWarpTripple", "SetTimeWarpMega", "SetSpinnerCoins", "ActivateElevatorBurn", "SetJoker" })
+        Play.Do("click RemovePopUps", "click DoublePopUp");
+        Assert.Equal("no button SetTimeWarpMega", Play.Do("click SetTimeWarpMega"));
+        BoosterTime tRunning = JsonUtility.FromJson<BoosterTime>(PlayerPrefs.GetString("BOOSTERTIME"));
+        tRunning.timestamp = DateTime.Now.AddHours(-1).ToBinary().ToString();
+        PlayerPrefs.SetString("BOOSTERTIME", JsonUtility.ToJson(tRunning));
+        Play.Do("click RemovePopUps", "wait 2");
+        foreach (string tBooster in new[] { "SetTimeWarpMega", "SetSpinnerCoins", "ActivateElevatorBurn", "SetJoker" })
         {
             Play.Do("click DoublePopUp", "click " + tBooster, "wait 1");
         }
@@ -72,7 +78,7 @@ public class GrowthJobs
         Assert.Contains("BonusIcon/TimeText", tHud);
         Assert.Contains("ElevatorIcon/TimeText", tHud);
         Assert.Contains("JokerBooster", Play.Do("show Notifications"));
-        Assert.Equal(1, Coins);
+        Assert.Equal(2, Coins);
         Assert.Equal(4, Singleton<FloorManager>.Instance.stepLength);
         Play.Do("click DoublePopUp", "click SetJoker");
         Assert.Contains("Canvas/PopUpShop/Title", Play.Do("show PopUpShop"));
