@@ -46,16 +46,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount
-        {
-            get { return mChildren.Count; }
-        }
-
-        public Transform GetChild(int pIndex)
-        {
-            return mChildren[pIndex];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return mChildren.ToArray().GetEnumerator();

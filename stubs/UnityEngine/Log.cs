@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Debug
     {
-        // Not Unity: set by the host or tests to silence Log, LogWarning and the stand-ins' printed lines (errors still print).
+        // Not Unity: set by the host or tests to silence Log and the stand-ins' printed lines (errors still print).
         public static bool Quiet;
 
         public static void Log(object pMessage)
@@ -16,14 +16,6 @@ namespace UnityEngine
             if (!Quiet)
             {
                 Console.WriteLine("[Log] " + Format(pMessage));
-            }
-        }
-
-        public static void LogWarning(object pMessage)
-        {
-            if (!Quiet)
-            {
-                Console.WriteLine("[Warning] " + Format(pMessage));
             }
         }
 

@@ -50,11 +50,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static int GetInt(string pKey)
-        {
-            return GetInt(pKey, 0);
-        }
-
         public static int GetInt(string pKey, int pDefaultValue)
         {
             object tValue;
