@@ -46,7 +46,7 @@ namespace GoogleMobileAds.Api
     {
         public static bool FailLoads;
         private static RewardBasedVideoAd instance;
-        private static List<Action> answers = new List<Action>();
+        private static LaterAnswers answers = new LaterAnswers();
 
         private bool loaded;
 
@@ -63,19 +63,9 @@ namespace GoogleMobileAds.Api
         static RewardBasedVideoAd()
         {
             FailLoads = Environment.GetEnvironmentVariable("IDLESHOP_ADS_FAIL") == "1";
-            Engine.OnFrame += () =>
-            {
-                for (int tCount = answers.Count; tCount > 0 && answers.Count > 0; tCount--)
-                {
-                    Action tAnswer = answers[0];
-                    answers.RemoveAt(0);
-                    tAnswer();
-                }
-            };
             Engine.OnReset += () =>
             {
                 FailLoads = Environment.GetEnvironmentVariable("IDLESHOP_ADS_FAIL") == "1";
-                answers.Clear();
                 instance = null;
             };
         }

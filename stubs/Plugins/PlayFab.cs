@@ -34,25 +34,15 @@ namespace PlayFab
     {
         public static bool Offline;
         private static string playFabId;
-        private static List<Action> answers = new List<Action>();
+        private static LaterAnswers answers = new LaterAnswers();
 
         static PlayFabClientAPI()
         {
             Offline = Environment.GetEnvironmentVariable("IDLESHOP_SERVER_OFFLINE") == "1";
-            Engine.OnFrame += () =>
-            {
-                for (int tCount = answers.Count; tCount > 0 && answers.Count > 0; tCount--)
-                {
-                    Action tAnswer = answers[0];
-                    answers.RemoveAt(0);
-                    tAnswer();
-                }
-            };
             Engine.OnReset += () =>
             {
                 Offline = Environment.GetEnvironmentVariable("IDLESHOP_SERVER_OFFLINE") == "1";
                 playFabId = null;
-                answers.Clear();
             };
         }
 

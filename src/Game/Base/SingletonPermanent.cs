@@ -1,24 +1,9 @@
 // The game's own persistent singleton base (missing from the first commit): kept across scene loads, a second one is removed.
 using UnityEngine;
 
-public class SingletonPermanent<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonPermanent<T> : Singleton<T> where T : MonoBehaviour
 {
-    public static T instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = Object.FindObjectOfType<T>(true);
-            }
-
-            return instance;
-        }
-    }
-
-    public virtual void Awake()
+    public override void Awake()
     {
         if (instance != null && instance != this)
         {
@@ -26,7 +11,7 @@ public class SingletonPermanent<T> : MonoBehaviour where T : MonoBehaviour
             return;
         }
 
-        instance = this as T;
+        base.Awake();
         DontDestroyOnLoad(gameObject);
     }
 }
