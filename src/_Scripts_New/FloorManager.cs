@@ -367,7 +367,7 @@ public class FloorManager : Singleton<FloorManager>
         Singleton<SaveGameManager>.Instance.InitTimers();
         Singleton<SaveGameManager>.Instance.LoadMall();
         Singleton<SaveGameManager>.Instance.LoadUnlocked();
-        PlayerPrefs.SetString("InstallDate", PlayerPrefs.GetString("InstallDate", DateTime.UtcNow.ToBinary().ToString()));
+        if (!PlayerPrefs.HasKey("InstallDate")) PlayerPrefs.SetString("InstallDate", DateTime.UtcNow.ToBinary().ToString());
         installDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("InstallDate")));
         SingletonPermanent<GameManager>.Instance.LoadPremium();
 
