@@ -1,11 +1,15 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 // Drives the game as a player does: the host's scenes, frames and typed commands, each test on its own data folder.
 public static class Play
 {
     public static string DataFolder;
+
+    // What the frames print to standard error: an [Exception] there fails the test.
+    static readonly StringWriter sErrors = new StringWriter();
 
     // A new start of the program on a fresh data folder (or the same one, to resume a save).
     public static void Start(bool pSameFolder = false)
@@ -16,7 +20,10 @@ public static class Play
         }
         Engine.PersistentDataPath = DataFolder;
         Engine.Reset();
+        sErrors.GetStringBuilder().Clear();
+        Console.SetError(sErrors);
         Program.Start();
+        Assert.False(sErrors.ToString().Contains("[Exception]"), sErrors.ToString());
     }
 
     // A new player: the intro, the privacy consent and the login, until the mall scene runs.
@@ -38,6 +45,7 @@ public static class Play
         {
             tResult = Commands.Run(tCommand);
         }
+        Assert.False(sErrors.ToString().Contains("[Exception]"), sErrors.ToString());
         return tResult;
     }
 }

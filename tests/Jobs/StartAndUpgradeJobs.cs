@@ -83,6 +83,13 @@ public class StartAndUpgradeJobs
         Play.Do("click SetSpeed25", "wait 10");
         Assert.True(tNormal > 0 && Cash - tStart - tNormal > 10 * tNormal);
         Assert.Contains(Singleton<FloorManager>.Instance.currentMoney.GetNumberString(), Play.Do("show Hud/CurrentCash"));
+        // Resumed, x100 switched on just as the elevator comes back before the truck has driven off: the mall plays on.
+        Play.Do("click SetSpeed1", "key escape", "click QuitGame");
+        Play.Start(true);
+        Play.Do("wait 11", "wait 16");
+        tStart = Cash;
+        Play.Do("click SetSpeed25", "wait 10");
+        Assert.True(Cash > tStart);
     }
 
     [Fact]

@@ -60,7 +60,15 @@ public class CustomerBase : MonoBehaviour
 
         _path = pPath;
         _callBack = pCallBack;
-        _walkStepper = new Stepper(pSteps, false, WalkDone, WalkStep, 0, pForwardSteps);
+        // A walk cancelled during a step pass still gets that pass: its end runs only while it is this walk.
+        Stepper tStepper = null;
+        tStepper = _walkStepper = new Stepper(pSteps, false, () =>
+        {
+            if (_walkStepper == tStepper)
+            {
+                WalkDone();
+            }
+        }, WalkStep, 0, pForwardSteps);
         transform.position = _path.GetPointOnPathPercent(Mathf.Clamp(_walkStepper.GetPercentComplete(LeanTweenType.linear), 0.0f, 1.0f));
     }
 

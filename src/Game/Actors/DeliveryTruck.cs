@@ -41,8 +41,14 @@ public class DeliveryTruck : MonoBehaviour
         _boxPath._points = new Vector3[] { boxPoint.position, tElevator.boxPosition.position };
         tElevator.deliveryBox.position = boxPoint.position;
 
-        _boxStepper = new Stepper(boxSteps, false, () =>
+        // A stepper cancelled during a step pass still gets that pass: each callback works on its own stepper only.
+        Stepper tStepper = null;
+        tStepper = _boxStepper = new Stepper(boxSteps, false, () =>
         {
+            if (_boxStepper != tStepper)
+            {
+                return;
+            }
             _boxStepper = null;
             tElevator.deliveryBox.position = tElevator.boxPosition.position;
             tBox.SetLayer(false);
@@ -51,7 +57,7 @@ public class DeliveryTruck : MonoBehaviour
         {
             // The elevator may already be on its way up: follow it.
             _boxPath._points[1] = tElevator.boxPosition.position;
-            tElevator.deliveryBox.position = _boxPath.GetPointOnPathPercent(_boxStepper.GetPercentComplete(LeanTweenType.easeInOutSine));
+            tElevator.deliveryBox.position = _boxPath.GetPointOnPathPercent(tStepper.GetPercentComplete(LeanTweenType.easeInOutSine));
         });
     }
 
@@ -66,13 +72,18 @@ public class DeliveryTruck : MonoBehaviour
         _drivePath._points = new Vector3[] { pFrom, pTo };
         transform.localPosition = pFrom;
 
-        _driveStepper = new Stepper(pSteps, false, () =>
+        Stepper tStepper = null;
+        tStepper = _driveStepper = new Stepper(pSteps, false, () =>
         {
+            if (_driveStepper != tStepper)
+            {
+                return;
+            }
             _driveStepper = null;
             transform.localPosition = pTo;
         }, () =>
         {
-            transform.localPosition = _drivePath.GetPointOnPathPercent(_driveStepper.GetPercentComplete(pTweenType));
+            transform.localPosition = _drivePath.GetPointOnPathPercent(tStepper.GetPercentComplete(pTweenType));
         });
     }
 }

@@ -79,8 +79,14 @@ public class SignCashier : MonoBehaviour
         }
 
         SetCashierPercent(pCashierPercent);
-        _stepper = new Stepper(pSteps, pLoop, () =>
+        // A stepper cancelled during a step pass still gets that pass: its callbacks work on their own stepper only.
+        Stepper tStepper = null;
+        tStepper = _stepper = new Stepper(pSteps, pLoop, () =>
         {
+            if (_stepper != tStepper)
+            {
+                return;
+            }
             SetPercent(1.0f);
             if (!pLoop)
             {
@@ -88,7 +94,7 @@ public class SignCashier : MonoBehaviour
             }
         }, () =>
         {
-            SetPercent(_stepper.GetPercentComplete(LeanTweenType.linear));
+            SetPercent(tStepper.GetPercentComplete(LeanTweenType.linear));
         }, 0, pForwardSteps);
     }
 }
