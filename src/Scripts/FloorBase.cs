@@ -169,8 +169,6 @@ public class FloorBase : MonoBehaviour {
 
     productNumber = FloorManager.Instance.allFloors.Count - 1;
 
-    this.segmentID = ToolCollection.GetProductSegmentByID(productNumber+1);
-    this.productID = ToolCollection.GetProductIndexByID(segmentID, productNumber + 1);
     this.gameObject.name = "Floor_" + floorNumber;
     
     
@@ -414,10 +412,14 @@ public class FloorBase : MonoBehaviour {
   public void UpgradeProductLevelButton() {
     if (FloorManager.Instance.hasCashier && SaveGameManager.Instance.generalSettings.megaCash >= ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber))
     {
-          SaveGameManager.Instance.generalSettings.megaCash -= ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber);
+          int tMegaCost = ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber);
+          SaveGameManager.Instance.generalSettings.megaCash -= tMegaCost;
           SaveGameManager.Instance.SaveGeneralSettings();
           productLevel+=1;
           productLevel = Mathf.Min(productLevel, FloorManager.Instance.maxProductLevels);
+          megaUpgrade = Mathf.FloorToInt((productLevel - 1) / (float)ValueLibrary.Instance.mallLibrary.productLevelStetchFactor);
+          productButton.SetProductPicture(segmentID, productID, megaUpgrade);
+          UpdateShelfProductSprites();
           CalculateCashierLevel();
           CalculateShelfLevel();
           CalculateProductLevel();
@@ -427,7 +429,7 @@ public class FloorBase : MonoBehaviour {
 
           MasterAudio.PlaySound("CelestaUp");
       PopUpProductLevel.Instance.UpdateButtons();
-      FloorManager.Instance.LogSpendMegaCoins(ValueLibrary.Instance.GetProductMegaUpgrade(productNumber, productNumber), "PRODUCTUPGRADE");
+      FloorManager.Instance.LogSpendMegaCoins(tMegaCost, "PRODUCTUPGRADE");
     }
   }
 
@@ -598,11 +600,12 @@ public class FloorBase : MonoBehaviour {
           pCustomer.SetProgressBar(FloorManager.Instance.angryCustomerTime);
           pCustomer.SetMood(CUSTOMERMOOD.ANGRY);
         }
-        customerAngryStepper = new Stepper(FloorManager.Instance.angryCustomerTime, false, () => {
+        Stepper tAngryStepper = null;
+        tAngryStepper = customerAngryStepper = new Stepper(FloorManager.Instance.angryCustomerTime, false, () => {
           pCustomer.DescentCustomer((floorNumber + 2) * FloorManager.Instance.customerAscentDuration, FloorManager.Instance.GetDescentPath(queuePositions[FloorManager.Instance.maxCustomersInLine].position, this));
         }, () => {
           if (customersInQueue.Count < FloorManager.Instance.maxCustomersInLine) {
-            customerAngryStepper.CancelStepper();
+            tAngryStepper.CancelStepper();
             pCustomer.SetMood(CUSTOMERMOOD.HAPPY);
             pCustomer.CancelProgressBar();
             customersInQueue.Add(pCustomer);

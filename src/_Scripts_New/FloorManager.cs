@@ -440,7 +440,7 @@ public class FloorManager : Singleton<FloorManager>
         if (!SingletonPermanent<GameManager>.Instance.mainAppStartFired)
         {
             Singleton<GameStateManager>.Instance.MainAppStart();
-            SingletonPermanent<GameManager>.Instance.mainAppStartFired = false;
+            SingletonPermanent<GameManager>.Instance.mainAppStartFired = true;
         }
 
 
@@ -1006,10 +1006,10 @@ public class FloorManager : Singleton<FloorManager>
         {
             Singleton<SaveGameManager>.Instance.generalSettings.megaCash -= newFloorCostMegaCoins;
             Singleton<SaveGameManager>.Instance.SaveGeneralSettings();
+            LogSpendMegaCoins(newFloorCostMegaCoins, "NEWFLOOR");
             BuyFloor();
             UpdateMegaCoins();
             Singleton<GuiManager>.Instance.UpdateCash();
-            LogSpendMegaCoins(newFloorCostMegaCoins, "NEWFLOOR");
         }
         else
         {

@@ -142,6 +142,13 @@ public class GrowthJobs
         Environment.SetEnvironmentVariable("IDLESHOP_ADS_FAIL", null);
         Play.Do("wait 11", "click CollectTriple", "click CollectDouble", "wait 16");
         Assert.Contains("NormalPopUp/Collect", Play.Do("show PopUpIdle"));
+
+        // A speed booster that ran out before the quit: no speed bonus, nothing taken off.
+        Play.Do("click Collect", "key escape", "click QuitGame");
+        PlayerPrefs.SetString("lastTime", DateTime.Now.AddHours(-2).ToBinary().ToString());
+        PlayerPrefs.SetString("BOOSTERTIME", JsonUtility.ToJson(new BoosterTime { timestamp = DateTime.Now.AddHours(-3).ToBinary().ToString(), duration = 5, factor = 2 }));
+        Play.Start(true);
+        Assert.Contains("Speed bonus: $0", Play.Do("wait 11", "show PopUpIdle"));
     }
 
     [Fact]
@@ -152,9 +159,15 @@ public class GrowthJobs
         Play.Do("click BuyFloor", "click CashierSign 2", "click LevelUp", "click RemovePopUps", "click DoublePopUp", "click ActivateElevatorBurn", "click ShopPopUp", "click GetFreeMegaCoins", "click RemovePopUps");
         double tCash = double.Parse(Cash.GetString());
         Play.Do("key escape", "click QuitGame");
+        SaveGameManager.Mall tSaved = JsonUtility.FromJson<SaveGameManager.Mall>(PlayerPrefs.GetString("Mall"));
+        SaveGameManager.Mall.Floor tSecond = tSaved.allFloors[1];
+        tSecond.productID = 3;
+        tSaved.allFloors[1] = tSecond;
+        PlayerPrefs.SetString("Mall", JsonUtility.ToJson(tSaved));
         Play.Start(true);
         Play.Do("wait 11");
         Assert.Contains("TotalFloorText: 4/20", Play.Do("show GroundFloor"));
+        Assert.Equal(3, Singleton<FloorManager>.Instance.allFloors[1].productID);
         Assert.Contains("levelText: Level 2", Play.Do("show ButtonContainer"));
         Assert.InRange(double.Parse(Cash.GetString()), tCash, tCash + 100);
         Assert.Equal(19, Coins);
@@ -171,12 +184,16 @@ public class GrowthJobs
         Assert.Contains("Build more floors in mall 1 first", Play.Do("show MiniPopUpMall2"));
         Play.Do("click RemovePopUps", "click BuyFloor", "wait 1");
         Assert.Contains("A new mall is available", Play.Do("show Notifications"));
-        Play.Do("click CancelNotification", "click MallSelectPopUp", "click Mall2/SelectMall", "wait 3");
+        Play.Do("click CancelNotification", "click DoublePopUp", "click SetDoubleWarpButton", "wait 2");
+        Play.Do("click MallSelectPopUp", "click Mall2/SelectMall", "wait 3");
         string tGround = Play.Do("show GroundFloor");
         Assert.Contains("MallSign: Mall 2", tGround);
         Assert.Contains("TotalFloorText: 1/20", tGround);
+        Assert.True(SingletonPermanent<GameManager>.Instance.mainAppStartFired);
+        PlayerPrefs.SetString("lastTime", DateTime.Now.AddHours(-2).ToBinary().ToString());
         Play.Do("click MallSelectPopUp", "click Mall1/SelectMall", "wait 3");
         Assert.Contains("TotalFloorText: 8/20", Play.Do("show GroundFloor"));
+        Assert.Contains("Time offline: 2h", Play.Do("show PopUpIdle"));
     }
 
     [Fact]

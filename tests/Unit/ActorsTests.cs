@@ -106,4 +106,42 @@ public class ActorsTests
         Assert.False(tBar.gameObject.activeSelf);
         Assert.True(RunUntil(() => !tCustomer.gameObject.activeSelf, 20f));
     }
+
+    [Fact]
+    public void TwoAngryCustomersAtAFullQueueEachKeepTheirOwnWait()
+    {
+        FloorManager tFloors = StartMall(true);
+        tFloors.currentMoney.CreateFromString("1000000");
+        tFloors.BuyFloorMoney();
+        FloorBase tFloor = tFloors.allFloors[1];
+        tFloors.maxCustomersInLine = 3;
+        CustomerBase[] tCustomers = new CustomerBase[5];
+        for (int i = 0; i < tCustomers.Length; i++)
+        {
+            tCustomers[i] = PathologicalGames.PoolManager.Pools["Assets"].Spawn(tFloors.GetRandomCustomerName()).GetComponent<CustomerBase>();
+            tFloor.EnqueueCustomer(tCustomers[i]);
+        }
+        Assert.Equal(3, tFloor.customersInQueue.Count);
+
+        // A place frees up: the first of the two waiting joins, the other one still leaves when its patience runs out.
+        tFloors.maxCustomersInLine = 4;
+        Assert.True(RunUntil(() => tFloor.customersInQueue.Contains(tCustomers[3]), 0.5f));
+        Assert.True(RunUntil(() => !tCustomers[4].gameObject.activeSelf, 30f));
+    }
+
+    [Fact]
+    public void StepperKeepsItsShareDoneWhenItsLengthChanges()
+    {
+        Engine.Reset();
+        StepManager tSteps = new GameObject("StepManager").AddComponent<StepManager>();
+        Stepper tStepper = new Stepper(200);
+        for (int i = 0; i < 25; i++)
+        {
+            tSteps.MakeStep();
+        }
+        Assert.Equal(0.5f, tStepper.GetPercentComplete(), 2);
+        tStepper.UpdateSteps(100);
+        Assert.Equal(0.5f, tStepper.GetPercentComplete(), 2);
+        Assert.Equal(25, tStepper.GetStepsLeft());
+    }
 }

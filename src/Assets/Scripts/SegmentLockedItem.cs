@@ -39,7 +39,7 @@ public class SegmentLockedItem : MonoBehaviour
         {
             lockedSprites[i].sprite = Singleton<ContentManager>.Instance.customers[pCustomerID].customerSprite[i];
         }
-        for (int i = 0; i < lockedSprites.Length; i++)
+        for (int i = 0; i < buySprites.Length; i++)
         {
             buySprites[i].sprite = Singleton<ContentManager>.Instance.customers[pCustomerID].customerSprite[i];
         }

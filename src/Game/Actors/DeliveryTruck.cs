@@ -41,7 +41,7 @@ public class DeliveryTruck : MonoBehaviour
         _boxPath._points = new Vector3[] { boxPoint.position, tElevator.boxPosition.position };
         tElevator.deliveryBox.position = boxPoint.position;
 
-        // A stepper cancelled during a step pass still gets that pass: each callback works on its own stepper only.
+        // A stepper cancelled during a step pass still gets that pass: its callbacks act only while it is the current one.
         Stepper tStepper = null;
         tStepper = _boxStepper = new Stepper(boxSteps, false, () =>
         {
@@ -55,9 +55,12 @@ public class DeliveryTruck : MonoBehaviour
             Drive(_parkPosition, _parkPosition + exitOffset, driveOffSteps, LeanTweenType.easeInSine);
         }, () =>
         {
-            // The elevator may already be on its way up: follow it.
-            _boxPath._points[1] = tElevator.boxPosition.position;
-            tElevator.deliveryBox.position = _boxPath.GetPointOnPathPercent(tStepper.GetPercentComplete(LeanTweenType.easeInOutSine));
+            if (_boxStepper == tStepper)
+            {
+                // The elevator may already be on its way up: follow it.
+                _boxPath._points[1] = tElevator.boxPosition.position;
+                tElevator.deliveryBox.position = _boxPath.GetPointOnPathPercent(tStepper.GetPercentComplete(LeanTweenType.easeInOutSine));
+            }
         });
     }
 
@@ -83,7 +86,10 @@ public class DeliveryTruck : MonoBehaviour
             transform.localPosition = pTo;
         }, () =>
         {
-            transform.localPosition = _drivePath.GetPointOnPathPercent(tStepper.GetPercentComplete(pTweenType));
+            if (_driveStepper == tStepper)
+            {
+                transform.localPosition = _drivePath.GetPointOnPathPercent(tStepper.GetPercentComplete(pTweenType));
+            }
         });
     }
 }

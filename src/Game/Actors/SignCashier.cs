@@ -79,7 +79,7 @@ public class SignCashier : MonoBehaviour
         }
 
         SetCashierPercent(pCashierPercent);
-        // A stepper cancelled during a step pass still gets that pass: its callbacks work on their own stepper only.
+        // A stepper cancelled during a step pass still gets that pass: its callbacks act only while it is the current one.
         Stepper tStepper = null;
         tStepper = _stepper = new Stepper(pSteps, pLoop, () =>
         {
@@ -94,7 +94,10 @@ public class SignCashier : MonoBehaviour
             }
         }, () =>
         {
-            SetPercent(tStepper.GetPercentComplete(LeanTweenType.linear));
+            if (_stepper == tStepper)
+            {
+                SetPercent(tStepper.GetPercentComplete(LeanTweenType.linear));
+            }
         }, 0, pForwardSteps);
     }
 }

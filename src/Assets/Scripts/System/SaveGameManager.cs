@@ -473,7 +473,7 @@ public class SaveGameManager : Singleton<SaveGameManager> {
             TimeSpan diff = boosterTimeHourPlus.Subtract(lastEventTime);
             TimeSpan diff2 = DateTime.Now.Subtract(lastEventTime);
 
-            idleBonusMinutes = Math.Min(diff.TotalMinutes, diff2.TotalMinutes);
+            idleBonusMinutes = Math.Max(0, Math.Min(diff.TotalMinutes, diff2.TotalMinutes));
             idleBonusMinutes = Math.Min(idleBonusMinutes, Singleton<ValueLibrary>.Instance.mallLibrary.timeWarpDuration);
         }
     }

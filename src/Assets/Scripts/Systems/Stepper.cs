@@ -32,8 +32,8 @@ public class Stepper {
     }
 
     public void UpdateSteps(int pSteps) {
+        _stepCount = Mathf.RoundToInt(GetPercentComplete(LeanTweenType.linear) * pSteps * factor);
         _stepGoal = Mathf.RoundToInt(pSteps * factor);
-        _stepCount = Mathf.RoundToInt(GetPercentComplete(LeanTweenType.linear) * pSteps);
     }
 
     public virtual void MakeStep() {

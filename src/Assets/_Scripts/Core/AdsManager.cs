@@ -56,10 +56,12 @@ public class AdsManager : SingletonPermanent<AdsManager>
     {
         if (rewardBasedVideo == null)
         {
-            string appId = "YOUR_ADMOB_APP_ID";
-
             // Initialize the Google Mobile Ads SDK.
+#if UNITY_IOS
+            MobileAds.Initialize(appIdiOS);
+#else
             MobileAds.Initialize(appId);
+#endif
 
             this.rewardBasedVideo = RewardBasedVideoAd.Instance;
 
@@ -108,6 +110,14 @@ public class AdsManager : SingletonPermanent<AdsManager>
 
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
+        isShowingAds = false;
+
+        if (_callBackSuccess != null && _callBackError != null)
+        {
+            _callBackError();
+        }
+        _callBackSuccess = null;
+        _callBackError = null;
 
         if(SaveGameManager.instance!=null)
         {
@@ -154,7 +164,11 @@ public class AdsManager : SingletonPermanent<AdsManager>
         AdRequest request = new AdRequest.Builder().AddExtra("max_ad_content_rating", "G").Build();
         if (rewardBasedVideo != null)
         {
-            string adUnitId = "YOUR_ADMOB_REWARDED_ID";
+#if UNITY_IOS
+            string adUnitId = testMode ? testID : rewardedIDiOS;
+#else
+            string adUnitId = testMode ? testID : rewardedID;
+#endif
             rewardBasedVideo.LoadAd(request, adUnitId);
         }
         else
@@ -181,11 +195,14 @@ public class AdsManager : SingletonPermanent<AdsManager>
 
         if (rewardBasedVideo.IsLoaded())
         {
+            isShowingAds = true;
             DarkTonic.MasterAudio.MasterAudio.MutePlaylist();
             DarkTonic.MasterAudio.MasterAudio.MuteBus("SFX");
             rewardBasedVideo.Show();
         }
-
-        isShowingAds = true;
+        else if (_callBackError != null)
+        {
+            _callBackError();
+        }
     }
 }

@@ -118,6 +118,7 @@ public static class ToolCollection {
                 if (dict[i].value == pValue)
                 {
                     dict.RemoveAt(i);
+                    i--;
                 }
             }
         }
@@ -138,7 +139,7 @@ public static class ToolCollection {
 
         if (tHours > 0) tString += string.Format("{0:D2}:", tHours);
 
-        if (tMinutes > 0) tString += string.Format("{0:D2}:", tMinutes);
+        if (tMinutes > 0 || tHours > 0) tString += string.Format("{0:D2}:", tMinutes);
 
         tString += string.Format("{0:D2}:", tSeconds);
         tString += string.Format("{0:D2}", pSteps);
