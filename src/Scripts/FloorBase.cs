@@ -410,9 +410,9 @@ public class FloorBase : MonoBehaviour {
   }
 
   public void UpgradeProductLevelButton() {
-    if (FloorManager.Instance.hasCashier && SaveGameManager.Instance.generalSettings.megaCash >= ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber))
+    int tMegaCost = ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber);
+    if (FloorManager.Instance.hasCashier && SaveGameManager.Instance.generalSettings.megaCash >= tMegaCost)
     {
-          int tMegaCost = ValueLibrary.Instance.GetProductMegaUpgrade(productLevel, productNumber);
           SaveGameManager.Instance.generalSettings.megaCash -= tMegaCost;
           SaveGameManager.Instance.SaveGeneralSettings();
           productLevel+=1;
