@@ -1,4 +1,4 @@
-// The game's own tutorial arrow (missing from the first commit): points at a button; the button's next click also calls back once.
+// The game's own tutorial arrow: points at a button; the button's next click also calls back once.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The game's own shelf (stock) upgrade button of a floor (missing from the first commit); FloorBase wires its click.
+// The game's own shelf (stock) upgrade button of a floor; FloorBase wires its click.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// The game's own camera bounds (missing from the first commit): drag scrolling stays between the ground and the top floor built.
+// The game's own camera bounds: drag scrolling stays between the ground and the top floor built.
 using UnityEngine;
 
 public class CameraManager : Singleton<CameraManager>

@@ -1,4 +1,4 @@
-// The game's own pooled customer (missing from the first commit): walks, rides, queues, pays and leaves on Steppers.
+// The game's own pooled customer: walks, rides, queues, pays and leaves on Steppers.
 using System;
 using PathologicalGames;
 using UnityEngine;

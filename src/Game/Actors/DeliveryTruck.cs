@@ -1,4 +1,4 @@
-// The game's own delivery truck at the elevator's base (missing from the first commit): drives in while the elevator
+// The game's own delivery truck at the elevator's base: drives in while the elevator
 // comes down, unloads the delivery box into the elevator, drives off; on Steppers.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The game's own per-segment decoration of a floor (missing from the first commit): its floor number labels and colours.
+// The game's own per-segment decoration of a floor: its floor number labels and colours.
 using TMPro;
 using UnityEngine;
 

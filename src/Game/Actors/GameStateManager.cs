@@ -1,4 +1,4 @@
-// The game's own app lifecycle hooks (missing from the first commit).
+// The game's own app lifecycle hooks.
 using UnityEngine;
 
 public class GameStateManager : Singleton<GameStateManager>

@@ -1,4 +1,4 @@
-// The game's own street level of the mall (missing from the first commit): entrance door, ground elevator doors and paths.
+// The game's own street level of the mall: entrance door, ground elevator doors and paths.
 using UnityEngine;
 
 public class GroundFloor : MonoBehaviour

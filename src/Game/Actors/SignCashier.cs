@@ -1,4 +1,4 @@
-// The game's own cashier sign of a floor (missing from the first commit): level, time and checkout progress; its click runs the floor's action.
+// The game's own cashier sign of a floor: level, time and checkout progress; its click runs the floor's action.
 using I2.Loc;
 using TMPro;
 using UnityEngine;

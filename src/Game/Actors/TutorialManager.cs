@@ -1,4 +1,4 @@
-// The game's own tutorial pages (missing from the first commit): shows texts one page at a time, then calls back.
+// The game's own tutorial pages: shows texts one page at a time, then calls back.
 using System;
 using System.Collections.Generic;
 using TMPro;

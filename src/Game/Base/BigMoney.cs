@@ -1,4 +1,4 @@
-// The game's own money type (missing from the first commit): an amount of any size, kept to a millionth of a unit.
+// The game's own money type: an amount of any size, kept to a millionth of a unit.
 using System;
 using System.Globalization;
 using System.Numerics;

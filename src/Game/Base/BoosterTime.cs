@@ -1,4 +1,4 @@
-// The game's own type (missing from the first commit): the speed booster record saved as JSON under 'BOOSTERTIME'.
+// The game's own type: the speed booster record saved as JSON under 'BOOSTERTIME'.
 using System;
 
 [Serializable]

@@ -1,4 +1,4 @@
-// The game's own enums (missing from the first commit).
+// The game's own enums.
 
 public enum CUSTOMERMOOD
 {

@@ -1,4 +1,4 @@
-// The game's own interface (missing from the first commit): an upgrade pop-up with an x1 / multi / max choice.
+// The game's own interface: an upgrade pop-up with an x1 / multi / max choice.
 
 public interface IMultiLevel
 {

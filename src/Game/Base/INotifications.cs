@@ -1,4 +1,4 @@
-// The game's own interface (missing from the first commit): an in-game notice panel filled from strings.
+// The game's own interface: an in-game notice panel filled from strings.
 
 public interface INotifications
 {

@@ -1,4 +1,4 @@
-// The game's own selector (missing from the first commit): x1 / multi / max in the cashier, shelf and elevator pop-ups.
+// The game's own selector: x1 / multi / max in the cashier, shelf and elevator pop-ups.
 using UnityEngine;
 using TMPro;
 

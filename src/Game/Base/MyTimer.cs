@@ -1,4 +1,4 @@
-// The game's own timer (missing from the first commit): a named real-time countdown in minutes, its start kept in PlayerPrefs.
+// The game's own timer: a named real-time countdown in minutes, its start kept in PlayerPrefs.
 using System;
 using UnityEngine;
 

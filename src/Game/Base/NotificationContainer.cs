@@ -1,4 +1,4 @@
-// The game's own type (missing from the first commit): a queued in-game notice of NotificationManager.
+// The game's own type: a queued in-game notice of NotificationManager.
 
 public class NotificationContainer
 {

@@ -1,4 +1,4 @@
-// The game's own path type (missing from the first commit): a line through points, walked by arc length.
+// The game's own path type: a line through points, walked by arc length.
 using System;
 using UnityEngine;
 

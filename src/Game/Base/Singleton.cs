@@ -1,4 +1,4 @@
-// The game's own scene-local singleton base (missing from the first commit): one live object per scene, found on demand.
+// The game's own scene-local singleton base: one live object per scene, found on demand.
 using UnityEngine;
 
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour

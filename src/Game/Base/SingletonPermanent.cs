@@ -1,4 +1,4 @@
-// The game's own persistent singleton base (missing from the first commit): kept across scene loads, a second one is removed.
+// The game's own persistent singleton base: kept across scene loads, a second one is removed.
 using UnityEngine;
 
 public class SingletonPermanent<T> : Singleton<T> where T : MonoBehaviour

@@ -1,4 +1,4 @@
-// The game's own content of one mall (missing from the first commit): customer groups, product segments and their
+// The game's own content of one mall: customer groups, product segments and their
 // pictures. One per mall (MallManager instantiates it); the host fills the prefab from src/Data/Malls.json.
 using System.Collections.Generic;
 using UnityEngine;

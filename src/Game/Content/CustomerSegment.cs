@@ -1,4 +1,4 @@
-// The game's own customer group (missing from the first commit): an element of ContentManager.customers, index = segment.
+// The game's own customer group: an element of ContentManager.customers, index = segment.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

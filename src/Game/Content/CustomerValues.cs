@@ -1,4 +1,4 @@
-// The game's own per customer group values (missing from the first commit): an element of MallLibrary.allCustomerValues.
+// The game's own per customer group values: an element of MallLibrary.allCustomerValues.
 using System;
 
 [Serializable]

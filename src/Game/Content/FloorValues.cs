@@ -1,4 +1,4 @@
-// The game's own per-floor values (missing from the first commit): an element of MallLibrary.allFloorValues, index = floors built - 1.
+// The game's own per-floor values: an element of MallLibrary.allFloorValues, index = floors built - 1.
 using System;
 
 [Serializable]

@@ -1,4 +1,4 @@
-// The game's own cross-scene state (missing from the first commit): the current mall, the premium purchases, the
+// The game's own cross-scene state: the current mall, the premium purchases, the
 // session and build data and the game's switches. Kept across scenes.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The game's own balancing values of one mall (missing from the first commit): ValueLibrary.mallLibrary. The field
+// The game's own balancing values of one mall: ValueLibrary.mallLibrary. The field
 // values below are mall 1's; src/Data/Malls.json holds each mall's, applied by the host onto the value library prefab.
 // Durations in minutes unless said otherwise; money factors multiply a product's base price (ValueLibrary.GetBasePrice).
 using System;

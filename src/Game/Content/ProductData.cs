@@ -1,4 +1,4 @@
-// The game's own product (missing from the first commit): an element of ProductSegment.myProducts; id = segment x 4 + index + 1.
+// The game's own product: an element of ProductSegment.myProducts; id = segment x 4 + index + 1.
 using System;
 
 [Serializable]

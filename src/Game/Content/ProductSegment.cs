@@ -1,4 +1,4 @@
-// The game's own product segment (missing from the first commit): an element of ContentManager.productSegments.
+// The game's own product segment: an element of ContentManager.productSegments.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The game's own sale prices of one product segment (missing from the first commit): an element of MallLibrary.productSellCost.
+// The game's own sale prices of one product segment: an element of MallLibrary.productSellCost.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The game's own in-app purchases (missing from the first commit), on Unity IAP: the shop's products, their store
+// The game's own in-app purchases, on Unity IAP: the shop's products, their store
 // prices, and each purchase's reward (mega coins saved, premium flags recorded for GameManager.LoadPremium). Kept
 // across scenes.
 using System;

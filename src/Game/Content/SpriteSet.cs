@@ -1,4 +1,4 @@
-// The game's own picture set of one tier (missing from the first commit): an element of ContentManager.bigSprites.
+// The game's own picture set of one tier: an element of ContentManager.bigSprites.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

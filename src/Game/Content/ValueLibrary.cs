@@ -1,4 +1,4 @@
-// The game's own balancing formulas of one mall (missing from the first commit): the costs, prices and durations that
+// The game's own balancing formulas of one mall: the costs, prices and durations that
 // the floors, the elevator and the pop-ups ask for, worked out from mallLibrary. One per mall (MallManager instantiates
 // it). Money in BigMoney, durations in steps (100 a second of game time).
 using System;
