@@ -85,7 +85,7 @@ public static partial class Scene1Gui
         tPopUp.doubleButton = tDouble.gameObject;
         tPopUp.doubleButtonText = Label(tDouble.transform, "DoubleButtonText");
         tPopUp.doubleButtonLoad = Inactive(Label(tNormal, "DoubleButtonLoad", "Loading video...").gameObject);
-        // CollectTriple (job 11: more for mega coins) stays reachable; megaTripleButton is the badge that
+        // CollectTriple (more for mega coins) stays reachable; megaTripleButton is the badge that
         // InitPopUp hides and no code shows again.
         Button tTriple = Handler(tNormal, tPopUp.CollectTriple);
         tPopUp.tripleButtonText = Label(tTriple.transform, "TripleButtonText");

@@ -6,7 +6,7 @@ using GoogleMobileAds.Api;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 8-14: new floors, boosters, shop, idle income, save and resume, malls, prestige.
+// New floors, boosters, shop, idle income, save and resume, malls, prestige.
 public class GrowthJobs
 {
     // A player whose mall 1 has pFloors floors (as SaveGameManager saves it) and pMoney cash.

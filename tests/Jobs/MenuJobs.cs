@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Push = Assets.SimpleAndroidNotifications.NotificationManager;
 
-// Jobs 15-22: settings, cloud save, links, escape and quit, notices, push notices, drag, customers.
+// Settings, cloud save, links, escape and quit, notices, push notices, drag, customers.
 public class MenuJobs
 {
     // What the device showed (console lines) while the commands ran.

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-7: the start, the tutorial, the running mall and the upgrade pop-ups.
+// The start, the tutorial, the running mall and the upgrade pop-ups.
 public class StartAndUpgradeJobs
 {
     static FloorBase Floor0
