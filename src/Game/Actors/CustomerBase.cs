@@ -19,7 +19,7 @@ public class CustomerBase : MonoBehaviour
 
     private Stepper _walkStepper;
     private PolyLine _path;
-    private Action _callBack;
+    private Action _walkCallBack;
 
     private DollarSmall _dollar;
     private Action _payCallBack;
@@ -59,7 +59,7 @@ public class CustomerBase : MonoBehaviour
         CancelWalk();
 
         _path = pPath;
-        _callBack = pCallBack;
+        _walkCallBack = pCallBack;
         // A walk cancelled during a step pass still gets that pass: its end runs only while it is this walk.
         Stepper tStepper = null;
         tStepper = _walkStepper = new Stepper(pSteps, false, () =>
@@ -110,8 +110,8 @@ public class CustomerBase : MonoBehaviour
     {
         SetPosition(_path.GetPointOnPathPercent(1.0f));
 
-        Action tCallBack = _callBack;
-        _callBack = null;
+        Action tCallBack = _walkCallBack;
+        _walkCallBack = null;
         _walkStepper = null;
 
         if (tCallBack != null)
@@ -141,7 +141,7 @@ public class CustomerBase : MonoBehaviour
             _walkStepper.CancelStepper();
             _walkStepper = null;
         }
-        _callBack = null;
+        _walkCallBack = null;
     }
 
     public void Pay(Transform pMoneyTarget, int pSteps, Action pCallBack, int pForwardSteps)
@@ -243,10 +243,10 @@ public class CustomerBase : MonoBehaviour
     }
 
     // false: walking right, as the prefab is drawn (towards the cashier); true: walking left (mirrored).
-    public void SetWalkDirection(bool pDirection)
+    public void SetWalkDirection(bool pWalkLeft)
     {
         Vector3 tScale = transform.localScale;
-        tScale.x = Mathf.Abs(tScale.x) * (pDirection ? -1.0f : 1.0f);
+        tScale.x = Mathf.Abs(tScale.x) * (pWalkLeft ? -1.0f : 1.0f);
         transform.localScale = tScale;
     }
 
