@@ -32,11 +32,11 @@ public class ValueLibrary : Singleton<ValueLibrary>
     public void CalculateAllFloors(bool pLog)
     {
         mallLibrary.allFloorValues = new List<FloorValues>();
-        double tPrices = 0;
+        double tPriceSum = 0;
         for (int i = 0; i < maxFloors; i++)
         {
-            tPrices += GetBasePrice(i);
-            double tIncome = tPrices * mallLibrary.salesPerMinute / (i + 1);
+            tPriceSum += GetBasePrice(i);
+            double tIncome = tPriceSum * mallLibrary.salesPerMinute / (i + 1);
             FloorValues tFloor = new FloorValues();
             tFloor.productBuyCostBig = ToBigMoney(RoundNice(tIncome / 60 * (mallLibrary.startTimeWanted + i * mallLibrary.addTimeWanted)));
             tFloor.costNextFloor = tFloor.productBuyCostBig.GetString();
