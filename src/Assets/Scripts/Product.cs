@@ -14,7 +14,7 @@ public class Product : MonoBehaviour
 
     public void Init(int pSteps, Vector3 pTarget, System.Action pCallBack = null)
     {
-        _stepper = new Stepper(pSteps, false, (Deactivate), (Step));
+        _stepper = new Stepper(pSteps, false, Deactivate, Step);
         this._callBack = pCallBack;
         this.target = pTarget;
     }

@@ -14,7 +14,7 @@ public class DollarSmall : MonoBehaviour
     {
         _stepper = new Stepper(pSteps, false, Deactivate, null, 0, pForward);
 
-        _moveStepper = new Stepper(30, true, null, Step, 0, 0);
+        _moveStepper = new Stepper(30, true, null, Step);
 
         _callback = pCallback;
 

@@ -51,7 +51,7 @@ public class Elevator : Singleton<Elevator>
 
     public void Init(int pSteps, PolyLine pPolyLine, System.Action pCallback, LeanTweenType _ptweenType = LeanTweenType.easeInOutSine)
     {
-        _stepper = new Stepper(pSteps, false, Deactivate, Step, 0, 0);
+        _stepper = new Stepper(pSteps, false, Deactivate, Step);
 
         _callBack = pCallback;
 

@@ -28,7 +28,7 @@ public class ElevatorDoors : MonoBehaviour
 
     public void Init(int pSteps, bool pClose, int pDelay = 0, System.Action pCallback = null)
     {
-        _stepper = new Stepper(pSteps, false, Deactivate, Step, pDelay, 0);
+        _stepper = new Stepper(pSteps, false, Deactivate, Step, pDelay);
 
         _callBack = pCallback;
 
