@@ -44,18 +44,18 @@ public class Elevator : Singleton<Elevator>
         }
     }
 
-    public void SetOnStart(Transform pPositon)
+    public void SetOnStart(Transform pPosition)
     {
-        transform.position = pPositon.position;
+        transform.position = pPosition.position;
     }
 
-    public void Init(int pSteps, PolyLine pPolyLine, System.Action pCallback, LeanTweenType _ptweenType = LeanTweenType.easeInOutSine)
+    public void Init(int pSteps, PolyLine pPolyLine, System.Action pCallback, LeanTweenType pTweenType = LeanTweenType.easeInOutSine)
     {
         _stepper = new Stepper(pSteps, false, Deactivate, Step);
 
         _callBack = pCallback;
 
-        _tweenType = _ptweenType;
+        _tweenType = pTweenType;
 
         _polyLine = pPolyLine;
     }
