@@ -7,11 +7,11 @@ public class NotificationManager : Singleton<NotificationManager>
 {
     public GameObject background;
     public GameObject[] allNotifications;
-    private Coroutine currentNot;
+    private Coroutine autoCloseCoroutine;
 
     public List<NotificationContainer> notificationQueue;
 
-    private bool buisy = false;
+    private bool busy = false;
 
     private void Awake()
     {
@@ -22,14 +22,14 @@ public class NotificationManager : Singleton<NotificationManager>
 
     public void MakeNotification(string pName, string[] pParameters = null, bool pAutoClose = true)
     {
-        NotificationContainer temp = new NotificationContainer();
-        temp.name = pName;
-        temp.parameters = pParameters;
-        temp.autoClose = pAutoClose;
+        NotificationContainer notification = new NotificationContainer();
+        notification.name = pName;
+        notification.parameters = pParameters;
+        notification.autoClose = pAutoClose;
 
-        notificationQueue.Add(temp);
+        notificationQueue.Add(notification);
 
-        if (!buisy)
+        if (!busy)
             CheckNotification();
     }
 
@@ -37,7 +37,7 @@ public class NotificationManager : Singleton<NotificationManager>
     {
         if(notificationQueue.Count > 0)
         {
-            buisy = true;
+            busy = true;
             for (int i = 0; i < allNotifications.Length; i++)
             {
                 if (allNotifications[i].name.Equals(notificationQueue[0].name))
@@ -52,22 +52,22 @@ public class NotificationManager : Singleton<NotificationManager>
                     background.SetActive(true);
 
                     if (notificationQueue[0].autoClose)
-                        currentNot = StartCoroutine(AutoClose());
+                        autoCloseCoroutine = StartCoroutine(AutoClose());
                 }
             }
         }
         else
         {
-            buisy = false;
+            busy = false;
         }
     }
 
     public void CancelNotification()
     {
-        if (currentNot != null)
+        if (autoCloseCoroutine != null)
         {
-            StopCoroutine(currentNot);
-            currentNot = null;
+            StopCoroutine(autoCloseCoroutine);
+            autoCloseCoroutine = null;
         }
         RemoveNotifications();
     }
