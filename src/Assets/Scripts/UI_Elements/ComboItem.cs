@@ -39,36 +39,34 @@ public class ComboItem : MonoBehaviour
         List<int> requiredProucts = new List<int>();
         List<int> forbiddenProducts = new List<int>();
 
-        int tempCount = requiredProucts.Count;
-
-        if (tempCount > 0)
+        if (requiredProucts.Count > 0)
         {
             Instantiate(spacerComboItemPreFab, container.transform);
             while (true)
             {
                 List<int> sames = requiredProucts.FindAll(x => x == requiredProucts[0]);
-                int tempCount2 = sames.Count;
+                int tempSameCount = sames.Count;
  
-                if (tempCount2 > 1)
+                if (tempSameCount > 1)
                 {
-                    Transform tempCopy = Instantiate(multipleComboItemPreFab, container.transform);
-                    tempCopy.GetComponent<MultipleItem>().multipleText.text = tempCount2.ToString() + "x";
+                    Transform tempMultipleItem = Instantiate(multipleComboItemPreFab, container.transform);
+                    tempMultipleItem.GetComponent<MultipleItem>().multipleText.text = tempSameCount.ToString() + "x";
                 }
-                Transform tempCopy2 = Instantiate(productComboItemPreFab, container.transform);
+                Transform tempProductItem = Instantiate(productComboItemPreFab, container.transform);
                 int tempSegment = ToolCollection.GetProductSegmentByID(Mathf.Abs(requiredProucts[0]));
                 int tempID = ToolCollection.GetProductIndexByID(tempSegment, Mathf.Abs(requiredProucts[0]));
                 
                 if(requiredProucts[0] < 0)
                 {
-                    tempCopy2.GetComponent<ProductComboItem>().forbiddenImage.gameObject.SetActive(true);
+                    tempProductItem.GetComponent<ProductComboItem>().forbiddenImage.gameObject.SetActive(true);
                 }
                 else
                 {
-                    tempCopy2.GetComponent<ProductComboItem>().forbiddenImage.gameObject.SetActive(false);
+                    tempProductItem.GetComponent<ProductComboItem>().forbiddenImage.gameObject.SetActive(false);
                 }
 
-                tempCopy2.GetComponent<ProductComboItem>().multiplier.gameObject.SetActive(false);
-                tempCopy2.GetComponent<ProductComboItem>().multiplierImage.gameObject.SetActive(false);
+                tempProductItem.GetComponent<ProductComboItem>().multiplier.gameObject.SetActive(false);
+                tempProductItem.GetComponent<ProductComboItem>().multiplierImage.gameObject.SetActive(false);
                 
                 int tempProduct = requiredProucts[0];
 
