@@ -108,8 +108,8 @@ public class PopUpShelf : Singleton<PopUpShelf>, IMultiLevel
 			buttonDisabled.SetActive(true);
 		}
 
-		string s = LocalizationManager.GetTranslation("LEVELUP");
-		buttonActiveText.text = "<sprite=0>" + price.GetNumberString() + "<br>" + s;
+		string levelUpString = LocalizationManager.GetTranslation("LEVELUP");
+		buttonActiveText.text = "<sprite=0>" + price.GetNumberString() + "<br>" + levelUpString;
 		buttonDisabledText.text = buttonActiveText.text;
 	}
 

@@ -108,10 +108,10 @@ public class ProductItem : MonoBehaviour
             .IsGreaterOrEqual(Singleton<ValueLibrary>.Instance.mallLibrary.allFloorValues[segmentID * 4 + productID - 1]
             .productBuyCostBig))
         {
-            int i = ToolCollection.GetProductIDbyIndex(segmentID, productID);
-            if (!ToolCollection.ContainsKeyValue(Singleton<FloorManager>.Instance.productsUnlocked, segmentID, i))
+            int id = ToolCollection.GetProductIDbyIndex(segmentID, productID);
+            if (!ToolCollection.ContainsKeyValue(Singleton<FloorManager>.Instance.productsUnlocked, segmentID, id))
             {
-                ToolCollection.Add(Singleton<FloorManager>.Instance.productsUnlocked, segmentID, i);
+                ToolCollection.Add(Singleton<FloorManager>.Instance.productsUnlocked, segmentID, id);
                 _popUpProduct._floor.productID = productID;
                 _popUpProduct._floor.segmentID = segmentID;
                 Select();
