@@ -39,10 +39,6 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 
 	public int multiAdd;
 
-	public PopUpCashier()
-	{
-	}
-
 	public void SetMultiLevel(int pLevel)
 	{
 		this.OnMoneyUpdate();

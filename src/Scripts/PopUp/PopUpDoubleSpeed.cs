@@ -38,10 +38,6 @@ public class PopUpDoubleSpeed : MonoBehaviour
 
 	public ScrollRect scrollRect;
 
-	public PopUpDoubleSpeed()
-	{
-	}
-
 	private void OnEnable()
 	{
 		AdsManager.AdsAvailable += new AdsManager.UpdateActionBool(this.AdsAvailable);

@@ -43,10 +43,6 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 
 	public TextMeshProUGUI durationNowText;
 
-	public PopUpElevator()
-	{
-	}
-
 	public void SetMultiLevel(int pLevel)
 	{
 		this.OnMoneyUpdate();
