@@ -146,12 +146,12 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 
 	private void OnEnable()
 	{
-		FloorManager.MoneyUpdated += new FloorManager.UpdateAction(this.OnMoneyUpdate);
+		FloorManager.MoneyUpdated += this.OnMoneyUpdate;
 	}
 
 	private void OnDisable()
 	{
-		FloorManager.MoneyUpdated -= new FloorManager.UpdateAction(this.OnMoneyUpdate);
+		FloorManager.MoneyUpdated -= this.OnMoneyUpdate;
 	}
 
 	public void OnMoneyUpdate()

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using PlayFab;
@@ -40,12 +39,12 @@ public class PopUpDoubleSpeed : MonoBehaviour
 
 	private void OnEnable()
 	{
-		AdsManager.AdsAvailable += new AdsManager.UpdateActionBool(this.AdsAvailable);
+		AdsManager.AdsAvailable += this.AdsAvailable;
 	}
 
 	private void OnDisable()
 	{
-		AdsManager.AdsAvailable -= new AdsManager.UpdateActionBool(this.AdsAvailable);
+		AdsManager.AdsAvailable -= this.AdsAvailable;
 	}
 
 	public void AdsAvailable(bool pAvailable)
@@ -200,7 +199,7 @@ public class PopUpDoubleSpeed : MonoBehaviour
 		if (SingletonPermanent<AdsManager>.Instance.rewardBasedVideo.IsLoaded() && SingletonPermanent<AdsManager>.Instance.adsReady)
 		{
 			Singleton<GuiManager>.Instance.loadingContainer.SetActive(false);
-			SingletonPermanent<AdsManager>.Instance.ShowAd(new Action(this.SetTimeWarp), null);
+			SingletonPermanent<AdsManager>.Instance.ShowAd(this.SetTimeWarp, null);
 		}
 		else
 		{
@@ -210,7 +209,7 @@ public class PopUpDoubleSpeed : MonoBehaviour
 				if (SingletonPermanent<AdsManager>.Instance.rewardBasedVideo.IsLoaded() && SingletonPermanent<AdsManager>.Instance.adsReady)
 				{
 					this.breakFlag = true;
-					SingletonPermanent<AdsManager>.Instance.ShowAd(new Action(this.SetTimeWarp), null);
+					SingletonPermanent<AdsManager>.Instance.ShowAd(this.SetTimeWarp, null);
 					Singleton<GuiManager>.Instance.loadingContainer.SetActive(false);
 				}
 				yield return new WaitForSeconds(timestep);

@@ -139,12 +139,12 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 
 	private void OnEnable()
 	{
-		FloorManager.MoneyUpdated += new FloorManager.UpdateAction(this.OnMoneyUpdate);
+		FloorManager.MoneyUpdated += this.OnMoneyUpdate;
 	}
 
 	private void OnDisable()
 	{
-		FloorManager.MoneyUpdated -= new FloorManager.UpdateAction(this.OnMoneyUpdate);
+		FloorManager.MoneyUpdated -= this.OnMoneyUpdate;
 	}
 
 	public void OnMoneyUpdate()
