@@ -48,7 +48,7 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 	{
 		this._selectAction = pAction;
 		this._floor = pFloor;
-		string translation = I2.Loc.LocalizationManager.GetTranslation("FLOOR", true, 0, true, false, null, null);
+		string translation = I2.Loc.LocalizationManager.GetTranslation("FLOOR");
 		this.floorText.text = string.Concat(new object[]
 		{
 			translation,
@@ -80,7 +80,7 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 		{
 			this.multiAdd = 25;
 		}
-		string translation = I2.Loc.LocalizationManager.GetTranslation("LEVEL", true, 0, true, false, null, null);
+		string translation = I2.Loc.LocalizationManager.GetTranslation("LEVEL");
 		if (this._floor.cashierDuration <= Singleton<FloorManager>.Instance.minCashierTime)
 		{
 			this.levelText.text = translation + " MAX";
@@ -89,7 +89,7 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 		{
 			this.levelText.text = translation + " " + this._floor.cashierLevel;
 		}
-		this.timeNumber.text = ToolCollection.StepsToTime(this._floor.cashierDuration, true);
+		this.timeNumber.text = ToolCollection.StepsToTime(this._floor.cashierDuration);
 		this.progressBar.fillAmount = this._floor.cashierSign._cashierPercent;
 		this.progressBarTotal.fillAmount = 1f - this._floor.cashierSign._cashierPercent;
 		if (this.multiLevelContainer.currentLevel == 2)
@@ -139,7 +139,7 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 			this.buttonActive.SetActive(false);
 			this.buttonDisabled.SetActive(false);
 		}
-		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP", true, 0, true, false, null, null);
+		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
 		this.buttonActiveText.text = "<sprite=0>" + this.price.GetNumberString(false) + "<br>" + translation2;
 		this.buttonDisabledText.text = this.buttonActiveText.text;
 	}

@@ -53,7 +53,7 @@ public class PopUpDoubleSpeed : MonoBehaviour
 		{
 			if (!this.breakFlag)
 			{
-				Singleton<NotificationManager>.Instance.MakeNotification("NoInternet", null, true);
+				Singleton<NotificationManager>.Instance.MakeNotification("NoInternet");
 			}
 			this.breakFlag = true;
 		}
@@ -111,7 +111,7 @@ public class PopUpDoubleSpeed : MonoBehaviour
 			}, delegate(PlayFabError error)
 			{
 				Debug.LogError(error.GenerateErrorReport());
-			}, null, null);
+			});
 		}
 		Analytics.CustomEvent("adWatched_spinner", new Dictionary<string, object>
 		{
@@ -376,7 +376,7 @@ public class PopUpDoubleSpeed : MonoBehaviour
 			}, delegate(PlayFabError error)
 			{
 				Debug.LogError(error.GenerateErrorReport());
-			}, null, null);
+			});
 		}
 		Analytics.CustomEvent("adWatched_speed", new Dictionary<string, object>
 		{

@@ -67,7 +67,7 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 	public void UpdateButtons()
 	{
 		this.capacityText.text = Singleton<FloorManager>.Instance.elevatorLevel + "x";
-		string translation = I2.Loc.LocalizationManager.GetTranslation("LEVEL", true, 0, true, false, null, null);
+		string translation = I2.Loc.LocalizationManager.GetTranslation("LEVEL");
 		if (Singleton<FloorManager>.Instance.elevatorLevel >= Singleton<FloorManager>.Instance.maxElevatorLevels)
 		{
 			this.levelText.text = translation + " MAX";
@@ -122,7 +122,7 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 			this.buttonActive.SetActive(false);
 			this.buttonDisabled.SetActive(true);
 		}
-		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP", true, 0, true, false, null, null);
+		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
 		this.buttonActiveText.text = string.Concat(new string[]
 		{
 			"<sprite=0>",
@@ -133,7 +133,7 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 		this.buttonDisabledText.text = this.buttonActiveText.text;
 		this.capacityNowText.text = Singleton<FloorManager>.Instance.elevatorLevel.ToString();
 		int num5 = Mathf.Min((Singleton<FloorManager>.Instance.elevatorLevel - 1) * Mathf.RoundToInt(Singleton<ValueLibrary>.Instance.mallLibrary.timereductionElevator * 100f), 350);
-		this.durationNowText.text = ToolCollection.StepsToTime(Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart - num5, true);
+		this.durationNowText.text = ToolCollection.StepsToTime(Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart - num5);
 		this.timeNumber.text = this.durationNowText.text;
 	}
 

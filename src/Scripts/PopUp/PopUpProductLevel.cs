@@ -58,7 +58,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
         _selectAction = pAction;
         _floor = pFloor;
 
-       floorText.text = I2.Loc.LocalizationManager.GetTranslation("FLOOR",true,0,true,false,null,null) + " " +(_floor.floorNumber+1);
+       floorText.text = I2.Loc.LocalizationManager.GetTranslation("FLOOR") + " " +(_floor.floorNumber+1);
         productImage.sprite = Singleton<ContentManager>.Instance.bigSprites[_floor.megaUpgrade].sprites[_floor.segmentID* 4 + _floor.productID];
         OnMoneyUpdate();
     }
@@ -154,7 +154,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
 
 
 
-        string sellsForText = I2.Loc.LocalizationManager.GetTranslation("SELLSFOR", true, 0, true, false, null, null);
+        string sellsForText = I2.Loc.LocalizationManager.GetTranslation("SELLSFOR");
 
         oldPrice.text = sellsForText + "\n<sprite=0>" + Singleton<ValueLibrary>.Instance.GetProductCost(((_floor.megaUpgrade + 1) * Singleton<ValueLibrary>.Instance.mallLibrary.productLevelStetchFactor), _floor.productNumber, _floor.megaUpgrade).GetNumberString();
         newPrice.text = sellsForText + "\n<sprite=0>" + Singleton<ValueLibrary>.Instance.GetProductCost(((_floor.megaUpgrade + 1) * Singleton<ValueLibrary>.Instance.mallLibrary.productLevelStetchFactor) + 1, _floor.productNumber, _floor.megaUpgrade + 1).GetNumberString();
@@ -236,7 +236,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
         backBar.fillAmount = amount * (frontPaint + 1 + pBack);
         backBar.fillAmount = 0;
 
-        string nextLevelString = I2.Loc.LocalizationManager.GetTranslation("LEVEL", true, 0, true, false, null, null);
+        string nextLevelString = I2.Loc.LocalizationManager.GetTranslation("LEVEL");
 
         nextUpgradeText.text = nextLevelString + " "+ ((multi + 1) * Singleton<ValueLibrary>.Instance.mallLibrary.productLevelStetchFactor);
 
@@ -288,19 +288,19 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
 
             if (_floor.productButton.upgradeTimer.IsRunning)
             {
-                string time = I2.Loc.LocalizationManager.GetTranslation("RESEARCHTIME", true, 0, true, false, null, null);
+                string time = I2.Loc.LocalizationManager.GetTranslation("RESEARCHTIME");
                 researchTimeText.text = time +": " + ToolCollection.ToReadableString(System.TimeSpan.FromMinutes(_floor.productButton.upgradeTimer._timeLeft));
 
-                string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP", true, 0, true, false, null, null);
+                string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP");
                 buttonActiveTextCoins.text = "<sprite=1>" + _floor.productButton.coinCost + "<br>" + skipText;
                 
             }
             else
             {
-                string time = I2.Loc.LocalizationManager.GetTranslation("RESEARCHTIME", true, 0, true, false, null, null);
+                string time = I2.Loc.LocalizationManager.GetTranslation("RESEARCHTIME");
                 researchTimeText.text = time+": " + ToolCollection.ToReadableString(System.TimeSpan.FromMinutes(0));
 
-                string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP", true, 0, true, false, null, null);
+                string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP");
                 buttonActiveTextCoins.text = "<sprite=1>" + _floor.productButton.coinCost + "<br>" + skipText;
 
             }
@@ -341,7 +341,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
             nextUpgradeTextInfo.gameObject.SetActive(true);
 
 
-            string levelString = I2.Loc.LocalizationManager.GetTranslation("LEVEL", true, 0, true, false, null, null);
+            string levelString = I2.Loc.LocalizationManager.GetTranslation("LEVEL");
             levelText.text = levelString +" "+ _floor.productLevel;
 
             switch (_floor.megaUpgrade)
@@ -349,19 +349,19 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
 
 
                 case 0:
-                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("BASIC", true, 0, true, false, null, null) + ")";
+                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("BASIC") + ")";
                     break;
                 case 1:
-                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("BRONZE", true, 0, true, false, null, null) + ")";
+                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("BRONZE") + ")";
                     break;
                 case 2:
-                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("SILVER", true, 0, true, false, null, null) + ")";
+                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("SILVER") + ")";
                     break;
                 case 3:
-                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("GOLD", true, 0, true, false, null, null) + ")";
+                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("GOLD") + ")";
                     break;
                 case 4:
-                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("DIAMOND", true, 0, true, false, null, null) + ")";
+                    levelText.text += " (" + I2.Loc.LocalizationManager.GetTranslation("DIAMOND") + ")";
                     break;
                 default:
                     break;
@@ -408,17 +408,17 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
             buttonDisabled.SetActive(false);
         }
 
-        string levelUpstring = I2.Loc.LocalizationManager.GetTranslation("LEVELUP", true, 0, true, false, null, null);
+        string levelUpstring = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
         buttonActiveText.text = "<sprite=0>" + _floor.productLevelCost.GetNumberString() + "<br>" + levelUpstring;
         buttonDisabledText.text = buttonActiveText.text;
 
-        string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP", true, 0, true, false, null, null);
+        string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP");
         buttonActiveTextCoins.text = "<sprite=1>" + megaCash + "<br>" + skipText;
 
         SetBar(_floor.productLevel, 1);
 
 
-        productText.text = I2.Loc.LocalizationManager.GetTranslation(Singleton<ContentManager>.Instance.productSegments[_floor.segmentID].myProducts[_floor.productID].productName, true, 0, true, false, null, null);
+        productText.text = I2.Loc.LocalizationManager.GetTranslation(Singleton<ContentManager>.Instance.productSegments[_floor.segmentID].myProducts[_floor.productID].productName);
 
     }
 
