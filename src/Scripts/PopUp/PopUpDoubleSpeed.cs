@@ -221,7 +221,6 @@ public class PopUpDoubleSpeed : MonoBehaviour
 			}
 			Singleton<GuiManager>.Instance.loadingContainer.SetActive(false);
 		}
-		yield break;
 	}
 
 	public void SetDoubleWarpButton()
