@@ -94,9 +94,9 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 		this.progressBarTotal.fillAmount = 1f - this._floor.cashierSign._cashierPercent;
 		if (this.multiLevelContainer.currentLevel == 2)
 		{
-			int num = 0;
-			this.price = Singleton<ValueLibrary>.Instance.GetCashierLevelCostMax(this._floor.cashierLevel, this._floor.productNumber, ref num);
-			this.multiAdd = num;
+			int levelAdd = 0;
+			this.price = Singleton<ValueLibrary>.Instance.GetCashierLevelCostMax(this._floor.cashierLevel, this._floor.productNumber, ref levelAdd);
+			this.multiAdd = levelAdd;
 		}
 		else
 		{
@@ -104,20 +104,20 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 		}
 		if (this._floor.cashierDuration > Singleton<FloorManager>.Instance.minCashierTime)
 		{
-			int num2 = this._floor.cashierLevel + Mathf.Max(this.multiAdd, 1);
-			if (num2 > Singleton<FloorManager>.Instance.maxCashierLevels)
+			int nextLevel = this._floor.cashierLevel + Mathf.Max(this.multiAdd, 1);
+			if (nextLevel > Singleton<FloorManager>.Instance.maxCashierLevels)
 			{
-				num2 = Singleton<FloorManager>.Instance.maxCashierLevels;
+				nextLevel = Singleton<FloorManager>.Instance.maxCashierLevels;
 			}
-			int cashierTime = Singleton<ValueLibrary>.Instance.GetCashierTime(num2, this._floor.productNumber);
-			int num3 = this._floor.cashierDuration - cashierTime;
-			if (num3 <= 0)
+			int nextCashierTime = Singleton<ValueLibrary>.Instance.GetCashierTime(nextLevel, this._floor.productNumber);
+			int timeGain = this._floor.cashierDuration - nextCashierTime;
+			if (timeGain <= 0)
 			{
 				this.levelUpAddText.text = "-5ms";
 			}
 			else
 			{
-				this.levelUpAddText.text = "-" + num3 * 10 + "ms";
+				this.levelUpAddText.text = "-" + timeGain * 10 + "ms";
 			}
 		}
 		else
@@ -139,8 +139,8 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 			this.buttonActive.SetActive(false);
 			this.buttonDisabled.SetActive(false);
 		}
-		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
-		this.buttonActiveText.text = "<sprite=0>" + this.price.GetNumberString(false) + "<br>" + translation2;
+		string levelUpTranslation = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
+		this.buttonActiveText.text = "<sprite=0>" + this.price.GetNumberString(false) + "<br>" + levelUpTranslation;
 		this.buttonDisabledText.text = this.buttonActiveText.text;
 	}
 

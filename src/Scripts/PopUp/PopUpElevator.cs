@@ -76,29 +76,29 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 		{
 			this.levelText.text = translation + " " + Singleton<FloorManager>.Instance.elevatorLevel;
 		}
-		float num = Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart;
-		num -= Singleton<FloorManager>.Instance.elevatorAscentDuration + Singleton<FloorManager>.Instance.elevatorDescentDuration;
-		num /= 350f;
-		this.progressBarTotal.fillAmount = num;
-		this.progressBar.fillAmount = 1f - num;
+		float cutProgress = Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart;
+		cutProgress -= Singleton<FloorManager>.Instance.elevatorAscentDuration + Singleton<FloorManager>.Instance.elevatorDescentDuration;
+		cutProgress /= 350f;
+		this.progressBarTotal.fillAmount = cutProgress;
+		this.progressBar.fillAmount = 1f - cutProgress;
 		if (Singleton<FloorManager>.Instance.elevatorLevel < Singleton<FloorManager>.Instance.maxElevatorLevels)
 		{
-			int num2 = Singleton<FloorManager>.Instance.elevatorLevel + 1;
-			if (num2 > Singleton<FloorManager>.Instance.maxElevatorLevels)
+			int nextLevel = Singleton<FloorManager>.Instance.elevatorLevel + 1;
+			if (nextLevel > Singleton<FloorManager>.Instance.maxElevatorLevels)
 			{
-				num2 = Singleton<FloorManager>.Instance.maxElevatorLevels;
+				nextLevel = Singleton<FloorManager>.Instance.maxElevatorLevels;
 			}
-			int elevatorAscentDuration = Singleton<ValueLibrary>.Instance.GetElevatorAscentDuration(num2);
-			int num3 = Singleton<FloorManager>.Instance.elevatorAscentDuration - elevatorAscentDuration;
-			int elevatorDescentDuration = Singleton<ValueLibrary>.Instance.GetElevatorDescentDuration(num2);
-			int num4 = Singleton<FloorManager>.Instance.elevatorDescentDuration - elevatorDescentDuration;
+			int nextAscentDuration = Singleton<ValueLibrary>.Instance.GetElevatorAscentDuration(nextLevel);
+			int ascentTimeGain = Singleton<FloorManager>.Instance.elevatorAscentDuration - nextAscentDuration;
+			int nextDescentDuration = Singleton<ValueLibrary>.Instance.GetElevatorDescentDuration(nextLevel);
+			int descentTimeGain = Singleton<FloorManager>.Instance.elevatorDescentDuration - nextDescentDuration;
 			if (Singleton<FloorManager>.Instance.elevatorLevel > 350)
 			{
 				this.levelUpTimeAdd.text = "MAX";
 			}
 			else
 			{
-				this.levelUpTimeAdd.text = "-" + (num3 + num4) * 10 + "ms";
+				this.levelUpTimeAdd.text = "-" + (ascentTimeGain + descentTimeGain) * 10 + "ms";
 			}
 			this.levelUpAddText.text = "+1";
 		}
@@ -122,18 +122,18 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 			this.buttonActive.SetActive(false);
 			this.buttonDisabled.SetActive(true);
 		}
-		string translation2 = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
+		string levelUpTranslation = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
 		this.buttonActiveText.text = string.Concat(new string[]
 		{
 			"<sprite=0>",
 			Singleton<FloorManager>.Instance.currentElevatorCost.GetNumberString(false),
 			"<br>",
-			translation2
+			levelUpTranslation
 		});
 		this.buttonDisabledText.text = this.buttonActiveText.text;
 		this.capacityNowText.text = Singleton<FloorManager>.Instance.elevatorLevel.ToString();
-		int num5 = Mathf.Min((Singleton<FloorManager>.Instance.elevatorLevel - 1) * Mathf.RoundToInt(Singleton<ValueLibrary>.Instance.mallLibrary.timereductionElevator * 100f), 350);
-		this.durationNowText.text = ToolCollection.StepsToTime(Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart - num5);
+		int elevatorCut = Mathf.Min((Singleton<FloorManager>.Instance.elevatorLevel - 1) * Mathf.RoundToInt(Singleton<ValueLibrary>.Instance.mallLibrary.timereductionElevator * 100f), 350);
+		this.durationNowText.text = ToolCollection.StepsToTime(Singleton<FloorManager>.Instance.elevatorAscentDurationStart + Singleton<FloorManager>.Instance.elevatorDescentDurationStart - elevatorCut);
 		this.timeNumber.text = this.durationNowText.text;
 	}
 
