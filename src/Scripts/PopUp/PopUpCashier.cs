@@ -49,12 +49,7 @@ public class PopUpCashier : Singleton<PopUpCashier>, IMultiLevel
 		this._selectAction = pAction;
 		this._floor = pFloor;
 		string translation = I2.Loc.LocalizationManager.GetTranslation("FLOOR");
-		this.floorText.text = string.Concat(new object[]
-		{
-			translation,
-			" ",
-			(this._floor.floorNumber + 1)
-		});
+		this.floorText.text = translation + " " + (this._floor.floorNumber + 1);
 		this.price = new BigMoney();
 		this.OnMoneyUpdate();
 		this.multiLevelContainer.SetVisible(false);

@@ -123,13 +123,7 @@ public class PopUpElevator : Singleton<PopUpElevator>, IMultiLevel
 			this.buttonDisabled.SetActive(true);
 		}
 		string levelUpTranslation = I2.Loc.LocalizationManager.GetTranslation("LEVELUP");
-		this.buttonActiveText.text = string.Concat(new string[]
-		{
-			"<sprite=0>",
-			Singleton<FloorManager>.Instance.currentElevatorCost.GetNumberString(false),
-			"<br>",
-			levelUpTranslation
-		});
+		this.buttonActiveText.text = "<sprite=0>" + Singleton<FloorManager>.Instance.currentElevatorCost.GetNumberString(false) + "<br>" + levelUpTranslation;
 		this.buttonDisabledText.text = this.buttonActiveText.text;
 		this.capacityNowText.text = Singleton<FloorManager>.Instance.elevatorLevel.ToString();
 		int elevatorCut = Mathf.Min((Singleton<FloorManager>.Instance.elevatorLevel - 1) * Mathf.RoundToInt(Singleton<ValueLibrary>.Instance.mallLibrary.timereductionElevator * 100f), 350);
