@@ -322,7 +322,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
         
 
 
-        int megaCash = Singleton<ValueLibrary>.Instance.GetProductMegaUpgrade(_floor.productLevel, _floor.productNumber, -1);
+        int coinCost = Singleton<ValueLibrary>.Instance.GetProductMegaUpgrade(_floor.productLevel, _floor.productNumber);
 
 
         if (_floor.productLevel >= Singleton<FloorManager>.Instance.maxProductLevels)
@@ -374,11 +374,10 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
         costText.text = "<sprite=0>" + _floor.currentPrice.GetNumberString();
         if(_floor.productLevel < Singleton<FloorManager>.Instance.maxProductLevels) 
         {
-            BigMoney newMoney = new BigMoney();
-            newMoney = Singleton<ValueLibrary>.Instance.GetProductCost(_floor.productLevel + 1, _floor.productNumber, _floor.megaUpgrade);
-            newMoney.Sub(_floor.currentPrice);
+            BigMoney priceGain = Singleton<ValueLibrary>.Instance.GetProductCost(_floor.productLevel + 1, _floor.productNumber, _floor.megaUpgrade);
+            priceGain.Sub(_floor.currentPrice);
            
-            levelUpAddText.text = "+<sprite=0>"+newMoney.GetNumberString();
+            levelUpAddText.text = "+<sprite=0>"+priceGain.GetNumberString();
 
         }
         else
@@ -413,7 +412,7 @@ public class PopUpProductLevel : Singleton<PopUpProductLevel>, IMultiLevel
         buttonDisabledText.text = buttonActiveText.text;
 
         string skipText = I2.Loc.LocalizationManager.GetTranslation("SKIP");
-        buttonActiveTextCoins.text = "<sprite=1>" + megaCash + "<br>" + skipText;
+        buttonActiveTextCoins.text = "<sprite=1>" + coinCost + "<br>" + skipText;
 
         SetBar(_floor.productLevel, 1);
 
