@@ -252,12 +252,12 @@ public class PopUpProduct : Singleton<PopUpProduct>
                 cat.GetComponent<CategoryItem>().categoryText.text = Singleton<ContentManager>.Instance.productSegments[i].name;
 
               
-                Transform _spacerLow = Instantiate(segmentLockedPreFab, container.transform);
-                _spacerLow.localScale = Vector3.one;
-                _spacerLow.GetComponent<SegmentLockedItem>().infoText.text = "$"+ Singleton<ValueLibrary>.Instance.mallLibrary.allCustomerValues[i].customerBuyCostBig.GetNumberString()+"<br><size=40>UNLOCK";
-                _spacerLow.GetComponent<SegmentLockedItem>().Init(i);
-                _spacerLow.GetComponent<SegmentLockedItem>().reachText.text = "Reach Floor #" + (i * 4) + " first.";
-                itemStruct.lockedItem = _spacerLow.GetComponent<SegmentLockedItem>();
+                Transform segmentLocked = Instantiate(segmentLockedPreFab, container.transform);
+                segmentLocked.localScale = Vector3.one;
+                segmentLocked.GetComponent<SegmentLockedItem>().infoText.text = "$"+ Singleton<ValueLibrary>.Instance.mallLibrary.allCustomerValues[i].customerBuyCostBig.GetNumberString()+"<br><size=40>UNLOCK";
+                segmentLocked.GetComponent<SegmentLockedItem>().Init(i);
+                segmentLocked.GetComponent<SegmentLockedItem>().reachText.text = "Reach Floor #" + (i * 4) + " first.";
+                itemStruct.lockedItem = segmentLocked.GetComponent<SegmentLockedItem>();
 
             for (int j = 0; j < Singleton<ContentManager>.Instance.productSegments[i].myProducts.Count; j++)
             {
