@@ -302,7 +302,7 @@ public class FloorBase : MonoBehaviour {
     }
     Transform customerPool = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
     CustomerBase customer = customerPool.gameObject.GetComponent<CustomerBase>();
-    customer.SetMood(global::CUSTOMERMOOD.HAPPY);
+    customer.SetMood(CUSTOMERMOOD.HAPPY);
     customer.SetWalkDirection(false);
     customer.transform.position = queuePositions[customersInQueue.Count].position;
     customer.customerReady = true;
@@ -685,11 +685,11 @@ public class FloorBase : MonoBehaviour {
         }
         
         if (FloorManager.Instance.spinnerMultiplicator > 1f) {
-          earnedMoney.Multiply((double)FloorManager.Instance.spinnerMultiplicator);
+          earnedMoney.Multiply(FloorManager.Instance.spinnerMultiplicator);
         }
 
         if (customersInQueue[0].payBonus > 1.0f) {
-          earnedMoney.Multiply((double)customersInQueue[0].payBonus);
+          earnedMoney.Multiply(customersInQueue[0].payBonus);
           PoolManager.Pools["General"].Spawn("MoneyExplosion", moneyToPoint.position, Quaternion.identity);
         }
 
@@ -715,7 +715,7 @@ public class FloorBase : MonoBehaviour {
         }, null, 0, cashierAdvance);
 
       }, () => {
-        cashierSign.SetTime(Mathf.FloorToInt(cashierStepper.GetStepsLeft() / (float)StepManager.Instance.stepFactor));
+        cashierSign.SetTime(Mathf.FloorToInt(cashierStepper.GetStepsLeft() / StepManager.Instance.stepFactor));
       });
     } else if (customersInQueue[0].alwaysHappy) {
       if (nextFloor != null) {
