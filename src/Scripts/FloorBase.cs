@@ -214,7 +214,7 @@ public class FloorBase : MonoBehaviour {
       Int32 upperType = FloorManager.Instance.allFloors[floorNumber + 1].cashierType;
 
       Int32 currentID = ToolCollection.GetProductIDbyIndex(segmentID, productID);
-      Int32 currentlProductLevel = productLevel;
+      Int32 currentProductLevel = productLevel;
       Int32 currentCashierLevel = cashierLevel;
       Int32 currentStockLevel = stockLevel;
       Int32 currentStock = productQuantity;
@@ -222,7 +222,7 @@ public class FloorBase : MonoBehaviour {
 
       //SWAP STATS
       this.productLevel = upperProductLevel;
-      FloorManager.Instance.allFloors[floorNumber + 1].productLevel = currentlProductLevel;
+      FloorManager.Instance.allFloors[floorNumber + 1].productLevel = currentProductLevel;
 
       this.cashierLevel = upperCashierLevel;
       FloorManager.Instance.allFloors[floorNumber + 1].cashierLevel = currentCashierLevel;
@@ -300,8 +300,8 @@ public class FloorBase : MonoBehaviour {
       Debug.LogError("LINE FULL");
       return;
     }
-    Transform customerPool = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
-    CustomerBase customer = customerPool.gameObject.GetComponent<CustomerBase>();
+    Transform customerTransform = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
+    CustomerBase customer = customerTransform.gameObject.GetComponent<CustomerBase>();
     customer.SetMood(CUSTOMERMOOD.HAPPY);
     customer.SetWalkDirection(false);
     customer.transform.position = queuePositions[customersInQueue.Count].position;
@@ -312,8 +312,8 @@ public class FloorBase : MonoBehaviour {
   }
 
   public void AddAscendingCustomer(int pSteps) {
-    Transform customerPool = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
-    CustomerBase customer = customerPool.gameObject.GetComponent<CustomerBase>();
+    Transform customerTransform = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
+    CustomerBase customer = customerTransform.gameObject.GetComponent<CustomerBase>();
     customer.SetMood(CUSTOMERMOOD.HAPPY);
     if (nextFloor != null) {
       customer.AscentCustomer(FloorManager.Instance.customerAscentDuration, customerAscentPath, nextFloor, pSteps);
@@ -323,16 +323,16 @@ public class FloorBase : MonoBehaviour {
   }
 
   public void AddDescendingCustomerProduct(int pSteps) {
-    Transform customerPool = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
-    CustomerBase customer = customerPool.gameObject.GetComponent<CustomerBase>();
+    Transform customerTransform = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
+    CustomerBase customer = customerTransform.gameObject.GetComponent<CustomerBase>();
     customer.SetMood(CUSTOMERMOOD.ANGRY);
     customer.SetAngryFace();
     customer.DescentCustomer((floorNumber + 2) * FloorManager.Instance.customerAscentDuration, FloorManager.Instance.GetDescentPath(queuePositions[0].position, this), pSteps);
   }
 
   public void AddDescendingCustomerQueue(int pSteps) {
-    Transform customerPool = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
-    CustomerBase customer = customerPool.gameObject.GetComponent<CustomerBase>();
+    Transform customerTransform = PoolManager.Pools["Assets"].Spawn(FloorManager.Instance.GetRandomCustomerName());
+    CustomerBase customer = customerTransform.gameObject.GetComponent<CustomerBase>();
     customer.SetMood(CUSTOMERMOOD.ANGRY);
     customer.SetAngryFace();
     customer.DescentCustomer((floorNumber + 2) * FloorManager.Instance.customerAscentDuration, FloorManager.Instance.GetDescentPath(queuePositions[FloorManager.Instance.maxCustomersInLine].position, this), 0);
@@ -496,7 +496,7 @@ public class FloorBase : MonoBehaviour {
     }
   }
 
-  private void UpdateShelf(int pQuanity = 0) {
+  private void UpdateShelf(int pQuantity = 0) {
     float spaceX = 6.0f;
     float spaceY = -6.0f;
     int x = 0;
@@ -504,8 +504,8 @@ public class FloorBase : MonoBehaviour {
     
     
     if (productShelf.Count > productQuantity) {
-      int removeX = productShelf.Count - productQuantity;
-      for (int i = 0; i < removeX; i++) {
+      int removeCount = productShelf.Count - productQuantity;
+      for (int i = 0; i < removeCount; i++) {
         if (productShelf.Count > 0) {
           PoolManager.Pools["Assets"].Despawn(productShelf[0].transform);
           productShelf.RemoveAt(0);
@@ -541,8 +541,8 @@ public class FloorBase : MonoBehaviour {
     int add = Mathf.Clamp(stockLevel, 0, maxProductsInShelf) - productShelfGhost.Count;
 
     if (productShelfGhost.Count > stockLevel) {
-      int removeX = productShelfGhost.Count - stockLevel;
-      for (int i = 0; i < removeX; i++) {
+      int removeCount = productShelfGhost.Count - stockLevel;
+      for (int i = 0; i < removeCount; i++) {
         PoolManager.Pools["Assets"].Despawn(productShelfGhost[0].transform);
         productShelfGhost.RemoveAt(0);
       }
