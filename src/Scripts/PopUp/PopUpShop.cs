@@ -317,7 +317,6 @@ public class PopUpShop : Singleton<PopUpShop>
 
             // convert to timespan
             TimeSpan tsfree = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeftFree);
-            string countDownString = string.Format("{0:D1}h {1:D2}m {2:D2}s", tsfree.Hours, tsfree.Minutes, tsfree.Seconds);
 
             // "free in:"
             string farString = LocalizationManager.GetTranslation("FREEIN");
@@ -340,7 +339,6 @@ public class PopUpShop : Singleton<PopUpShop>
 
             // convert to timespan
             TimeSpan ts = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeft);
-            string countDownString2 = string.Format("{0:D1}h {1:D2}m {2:D2}s", ts.Hours, ts.Minutes, ts.Seconds);
 
             string waitString = LocalizationManager.GetTranslation("WAIT");
             megaCoinsVideoTime.text = waitString + "\n" + ts.ToReadableString();
