@@ -86,7 +86,7 @@ public class PopUpShop : Singleton<PopUpShop>
 		{
 			if (!breakFlag)
 			{
-				Singleton<NotificationManager>.Instance.MakeNotification("NoInternet", null, true);
+				Singleton<NotificationManager>.Instance.MakeNotification("NoInternet");
 			}
 
             breakFlag = true;
