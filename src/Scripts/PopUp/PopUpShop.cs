@@ -304,8 +304,8 @@ public class PopUpShop : Singleton<PopUpShop>
             else
             {
                 // "available for:"
-                string farString = LocalizationManager.GetTranslation("AVAILABLEFOR");
-                starterTimeLeftText.text = farString + "\n" + oneDayDiff.ToReadableString();
+                string availableForString = LocalizationManager.GetTranslation("AVAILABLEFOR");
+                starterTimeLeftText.text = availableForString + "\n" + oneDayDiff.ToReadableString();
             }
         }
 
@@ -319,8 +319,8 @@ public class PopUpShop : Singleton<PopUpShop>
             TimeSpan tsfree = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeftFree);
 
             // "free in:"
-            string farString = LocalizationManager.GetTranslation("FREEIN");
-            megaCoinsFreeTime.text = farString + "\n" + tsfree.ToReadableString();
+            string freeInString = LocalizationManager.GetTranslation("FREEIN");
+            megaCoinsFreeTime.text = freeInString + "\n" + tsfree.ToReadableString();
 
             if (Singleton<SaveGameManager>.Instance.megaCoinsLeftFree <= 0)
             {
