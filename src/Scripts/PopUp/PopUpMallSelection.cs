@@ -84,9 +84,9 @@ public class PopUpMallSelection : Singleton<PopUpMallSelection> {
         }
 
         UpdateMalls();
-        string t = LocalizationManager.GetTermTranslation("MALL");
+        string mallString = LocalizationManager.GetTermTranslation("MALL");
 
-        miniPopUps[1].headline.text = t + " 2";
+        miniPopUps[1].headline.text = mallString + " 2";
         for (int i = 18; i >= 0; i--){
             if (i < 20 - floorsMall2){
                 mall2Floors[i].gameObject.SetActive(false);
@@ -97,7 +97,7 @@ public class PopUpMallSelection : Singleton<PopUpMallSelection> {
             }
         }
 
-        miniPopUps[2].headline.text = t + " 3";
+        miniPopUps[2].headline.text = mallString + " 3";
         for (int i = 18; i >= 0; i--)
         {
             if (i < 20 - floorsMall3)
@@ -113,25 +113,25 @@ public class PopUpMallSelection : Singleton<PopUpMallSelection> {
 
     private void UpdateMalls(){
         miniPopUps[0].unlockedContainer.SetActive(true);
-        BigMoney tmpMoney = new BigMoney();
+        BigMoney moneyMall1 = new BigMoney();
         if (SingletonPermanent<GameManager>.Instance.currentMall == 1){
             mall1.currentMoney = Singleton<FloorManager>.Instance.currentMoney.GetString();
             floorsMall1 = Singleton<FloorManager>.Instance.allFloors.Count;
             miniPopUps[0].buttonSelect.gameObject.SetActive(false);
             miniPopUps[0].numbers.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,10f);
-            tmpMoney.CreateFromString(Singleton<FloorManager>.Instance.currentMoney.GetString());
+            moneyMall1.CreateFromString(Singleton<FloorManager>.Instance.currentMoney.GetString());
         }
         else
         {
-            tmpMoney.CreateFromString(mall1.currentMoney);
+            moneyMall1.CreateFromString(mall1.currentMoney);
             miniPopUps[0].numbers.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 37);
         }
-        string t1 = LocalizationManager.GetTermTranslation("MALL");
-        string t2 = LocalizationManager.GetTermTranslation("FLOORS");
-        string t3 = LocalizationManager.GetTermTranslation("CASH");
+        string mallString = LocalizationManager.GetTermTranslation("MALL");
+        string floorsMall1String = LocalizationManager.GetTermTranslation("FLOORS");
+        string cashMall1String = LocalizationManager.GetTermTranslation("CASH");
 
-        miniPopUps[0].headline.text = t1 + " 1";
-        miniPopUps[0].numbers.text = t2 + "\n" + floorsMall1 + "/20<size=50%>\n\n<size=100%>" + t3 + "\n$" + tmpMoney.GetNumberString(false);
+        miniPopUps[0].headline.text = mallString + " 1";
+        miniPopUps[0].numbers.text = floorsMall1String + "\n" + floorsMall1 + "/20<size=50%>\n\n<size=100%>" + cashMall1String + "\n$" + moneyMall1.GetNumberString(false);
 
         for (int i = 18; i >= 0; i--)
         {
@@ -148,24 +148,24 @@ public class PopUpMallSelection : Singleton<PopUpMallSelection> {
         if (miniPopUps[1].available){
             if (Singleton<SaveGameManager>.Instance.unlockedMalls.malls.Contains(2)){
                 miniPopUps[1].unlockedContainer.SetActive(true);
-                BigMoney tmpMoney2 = new BigMoney();
+                BigMoney moneyMall2 = new BigMoney();
                 if (SingletonPermanent<GameManager>.Instance.currentMall == 2){
                     mall2.currentMoney = Singleton<FloorManager>.Instance.currentMoney.GetString();
                     floorsMall2 = Singleton<FloorManager>.Instance.allFloors.Count;
                     miniPopUps[1].buttonSelect.gameObject.SetActive(false);
                     miniPopUps[1].numbers.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 10f);
-                    tmpMoney2.CreateFromString(Singleton<FloorManager>.Instance.currentMoney.GetString());
+                    moneyMall2.CreateFromString(Singleton<FloorManager>.Instance.currentMoney.GetString());
                 }
                 else
                 {
                     miniPopUps[1].numbers.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 37f);
-                    tmpMoney2.CreateFromString(mall2.currentMoney);
+                    moneyMall2.CreateFromString(mall2.currentMoney);
                 }
 
-                string t11 = LocalizationManager.GetTermTranslation("FLOORS");
-                string t21 = LocalizationManager.GetTermTranslation("CASH");
+                string floorsMall2String = LocalizationManager.GetTermTranslation("FLOORS");
+                string cashMall2String = LocalizationManager.GetTermTranslation("CASH");
 
-                miniPopUps[1].numbers.text = t11 + "\n" + floorsMall2 + "/20<size=50%>\n\n<size=100%>" + t21 + "\n$" + tmpMoney2.GetNumberString(false);
+                miniPopUps[1].numbers.text = floorsMall2String + "\n" + floorsMall2 + "/20<size=50%>\n\n<size=100%>" + cashMall2String + "\n$" + moneyMall2.GetNumberString(false);
             }
             else
             {
@@ -193,12 +193,12 @@ public class PopUpMallSelection : Singleton<PopUpMallSelection> {
                 {
                     miniPopUps[2].numbers.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 37f);
                 }
-                BigMoney tmpMoney3 = new BigMoney();
-                tmpMoney3.CreateFromString(mall3.currentMoney);
-                string t12 = LocalizationManager.GetTermTranslation("FLOORS");
-                string t22 = LocalizationManager.GetTermTranslation("CASH");
+                BigMoney moneyMall3 = new BigMoney();
+                moneyMall3.CreateFromString(mall3.currentMoney);
+                string floorsMall3String = LocalizationManager.GetTermTranslation("FLOORS");
+                string cashMall3String = LocalizationManager.GetTermTranslation("CASH");
 
-                miniPopUps[2].numbers.text = t12 + "\n" + floorsMall3 + "/20<size=50%>\n\n<size=100%>" + t22 + "\n$" + tmpMoney3.GetNumberString(false);
+                miniPopUps[2].numbers.text = floorsMall3String + "\n" + floorsMall3 + "/20<size=50%>\n\n<size=100%>" + cashMall3String + "\n$" + moneyMall3.GetNumberString(false);
             }
             else
             {
