@@ -49,19 +49,19 @@ public class PopUpIdle : MonoBehaviour
 
     public void InitPopUp(string pTime, string pIdle, string pBonus, string pTotal, string pDouble, BigMoney pIdleBigMoney, BigMoney pDoubleBigMoney)
     {
-        string t1 = LocalizationManager.GetTranslation("IDLECASHEARNED");
-        string t2 = LocalizationManager.GetTranslation("TIMEOFFLINE");
-        string t3 = LocalizationManager.GetTranslation("SPEEDBONUS");
-        string t4 = LocalizationManager.GetTranslation("TOTAL");
-        string t5 = LocalizationManager.GetTranslation("MULTIPLY");
+        string idleCashString = LocalizationManager.GetTranslation("IDLECASHEARNED");
+        string timeOfflineString = LocalizationManager.GetTranslation("TIMEOFFLINE");
+        string speedBonusString = LocalizationManager.GetTranslation("SPEEDBONUS");
+        string totalString = LocalizationManager.GetTranslation("TOTAL");
+        string multiplyString = LocalizationManager.GetTranslation("MULTIPLY");
 
-        idleCashText.text = t1 + " <b>" + pIdle;
-        timeText.text = t2 + " <b>" + pTime;
-        bonusText.text = t3 + " <b>" + pBonus;
-        totalText.text = t4 + "<br>" + pTotal;
-        totalTextDouble.text = t4 + "<br>" + pDouble;
-        doubleButtonText.text = t5 + "\nx" + Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier;
-        tripleButtonText.text = t5 + "\nx" + Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier*2;
+        idleCashText.text = idleCashString + " <b>" + pIdle;
+        timeText.text = timeOfflineString + " <b>" + pTime;
+        bonusText.text = speedBonusString + " <b>" + pBonus;
+        totalText.text = totalString + "<br>" + pTotal;
+        totalTextDouble.text = totalString + "<br>" + pDouble;
+        doubleButtonText.text = multiplyString + "\nx" + Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier;
+        tripleButtonText.text = multiplyString + "\nx" + Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier*2;
         _idleBigMoney = pIdleBigMoney;
         _doubleBigMoney = pDoubleBigMoney;
         _tripleBigMoney = new BigMoney();
