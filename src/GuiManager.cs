@@ -91,9 +91,9 @@ public class GuiManager : Singleton<GuiManager>, IBeginDragHandler, IEndDragHand
 
     private void Awake()
     {
-        float sizeWD = Camera.main.orthographicSize * 2.0f;
-        float sizeHD = (float)Screen.height;
-        scrollFactor = sizeHD / sizeWD;
+        float worldHeight = Camera.main.orthographicSize * 2.0f;
+        float screenHeight = (float)Screen.height;
+        scrollFactor = screenHeight / worldHeight;
 
         RemovePopUps();
     }
