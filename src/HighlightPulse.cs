@@ -8,7 +8,7 @@ public class HighlightPulse : MonoBehaviour
 {
     private Image image;
     private SpriteRenderer sprite;
-    private TextMeshProUGUI t;
+    private TextMeshProUGUI text;
     public float minValue = 0.2f;
     private float addValue = 0.8f;
 
@@ -16,7 +16,7 @@ public class HighlightPulse : MonoBehaviour
     {
         image = gameObject.GetComponent<Image>();
         sprite = gameObject.GetComponent<SpriteRenderer>();
-        t = gameObject.GetComponent<TextMeshProUGUI>();
+        text = gameObject.GetComponent<TextMeshProUGUI>();
         addValue = 1.0f - minValue;
     }
 
@@ -50,13 +50,13 @@ public class HighlightPulse : MonoBehaviour
             sprite.color = color;
         }
 
-        if (t != null)
+        if (text != null)
         {
-            Color color = t.color;
+            Color color = text.color;
             color.a = pAlpha;
             color.a *= addValue;
             color.a += minValue;
-            t.color = color;
+            text.color = color;
         }
     }
 }
