@@ -11,7 +11,7 @@ public class ProgressBar : MonoBehaviour
 
     public void Init(int pSteps, bool pAngry = false)
     {
-        _stepper = new Stepper(pSteps, false, (Deactivate), (Step));
+        _stepper = new Stepper(pSteps, false, Deactivate, Step);
         if (pAngry)
         {
             progressBar.color = Color.red;
