@@ -52,9 +52,9 @@ public class SaveGameManager : Singleton<SaveGameManager> {
 
         allFakeFloors = new List<FakeFloor>();
 
-        int allFloors = Singleton<SaveGameManager>.Instance.mall.allFloors.Count;
+        int floorCount = Singleton<SaveGameManager>.Instance.mall.allFloors.Count;
 
-        float roundTrip = (allFloors * Singleton<FloorManager>.Instance.elevatorAscentDuration + allFloors * Singleton<FloorManager>.Instance.elevatorDescentDuration) / 100f;
+        float roundTrip = (floorCount * Singleton<FloorManager>.Instance.elevatorAscentDuration + floorCount * Singleton<FloorManager>.Instance.elevatorDescentDuration) / 100f;
 
         float customerInterval = Singleton<FloorManager>.Instance.newCustomerInterval / 100f;
 
@@ -64,11 +64,11 @@ public class SaveGameManager : Singleton<SaveGameManager> {
 
             int stock = Singleton<SaveGameManager>.Instance.mall.allFloors[i].stockLevel;
 
-            int product = ToolCollection.GetProductIDbyIndex(Singleton<SaveGameManager>.Instance.mall.allFloors[i].segmentID, Singleton<SaveGameManager>.Instance.mall.allFloors[i].productID) - 1;
+            int productNumber = ToolCollection.GetProductIDbyIndex(Singleton<SaveGameManager>.Instance.mall.allFloors[i].segmentID, Singleton<SaveGameManager>.Instance.mall.allFloors[i].productID) - 1;
             float timeToShelf = roundTrip - ((i + 1) * Singleton<FloorManager>.Instance.elevatorAscentDuration / 100f);
             float timeToShelfPercent = timeToShelf / roundTrip;
 
-            float netCashDuration = Singleton<ValueLibrary>.Instance.GetCashierTime(Singleton<SaveGameManager>.Instance.mall.allFloors[i].cashierLevel, product);
+            float netCashDuration = Singleton<ValueLibrary>.Instance.GetCashierTime(Singleton<SaveGameManager>.Instance.mall.allFloors[i].cashierLevel, productNumber);
             float cashDuration = (netCashDuration + Singleton<FloorManager>.Instance.handOutProductTime + Singleton<FloorManager>.Instance.queueMoveTime) / 100f; ;
 
             float cashierCycle = Mathf.Max(cashDuration, customerInterval);
