@@ -69,7 +69,7 @@ public class SaveGameManager : Singleton<SaveGameManager> {
             float timeToShelfPercent = timeToShelf / roundTrip;
 
             float netCashDuration = Singleton<ValueLibrary>.Instance.GetCashierTime(Singleton<SaveGameManager>.Instance.mall.allFloors[i].cashierLevel, productNumber);
-            float cashDuration = (netCashDuration + Singleton<FloorManager>.Instance.handOutProductTime + Singleton<FloorManager>.Instance.queueMoveTime) / 100f; ;
+            float cashDuration = (netCashDuration + Singleton<FloorManager>.Instance.handOutProductTime + Singleton<FloorManager>.Instance.queueMoveTime) / 100f;
 
             float cashierCycle = Mathf.Max(cashDuration, customerInterval);
 

@@ -165,7 +165,7 @@ public static class ToolCollection {
 
     public static string ToReadableString(this System.TimeSpan pSpan, bool pSeconds = true)
     {
-        string formatted = string.Empty; ;
+        string formatted = string.Empty;
         if (pSeconds)
         {
             formatted = string.Format("{0}{1}{2}{3}",
