@@ -49,19 +49,19 @@ public static class ToolCollection {
         }
     }
 
-    public static void SetProductVisible(this List<PopUpProduct.ProductItemStruct> pComboItems, bool pVisible)
+    public static void SetProductVisible(this List<PopUpProduct.ProductItemStruct> pProductItems, bool pVisible)
     {
-        for (int i = 0; i < pComboItems.Count; i++)
+        for (int i = 0; i < pProductItems.Count; i++)
         {
-            pComboItems[i].productItem.gameObject.SetActive(pVisible);
+            pProductItems[i].productItem.gameObject.SetActive(pVisible);
         }
     }
 
-    public static void SetTransformVisible(this List<Transform> pComboItems, bool pVisible)
+    public static void SetTransformVisible(this List<Transform> pTransforms, bool pVisible)
     {
-        for (int i = 0; i < pComboItems.Count; i++)
+        for (int i = 0; i < pTransforms.Count; i++)
         {
-            pComboItems[i].gameObject.SetActive(pVisible);
+            pTransforms[i].gameObject.SetActive(pVisible);
         }
     }
 
