@@ -7,9 +7,7 @@ public static class ToolCollection {
 
     public static int GetProductIndexByID(int pSegment, int pID)
     {
-        var tIdTemp = pID - (pSegment * 4);
-
-        return tIdTemp - 1;
+        return pID - (pSegment * 4) - 1;
     }
 
     public static int GetProductSegmentByID(int pID)
