@@ -551,7 +551,7 @@ public class FloorManager : Singleton<FloorManager>
 
             BigMoney tTimeWarpIncome = new BigMoney();
 
-            string tGap = ToolCollection.ToReadableString(Singleton<SaveGameManager>.Instance.idleTime, true);
+            string tGap = ToolCollection.ToReadableString(Singleton<SaveGameManager>.Instance.idleTime);
 
             BigMoney tIncome = new BigMoney();
             tIncome.CreateFromString(idleMoney.GetString());
@@ -778,7 +778,7 @@ public class FloorManager : Singleton<FloorManager>
             Singleton<GuiManager>.Instance.speedIcon.multiText.text = "x" + Singleton<SaveGameManager>.Instance.boosterTime.factor;
             TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.timeWarpLeft);
             string str = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
-			Singleton<GuiManager>.Instance.speedIcon.timeText.text = ToolCollection.ToReadableString (time, true);
+			Singleton<GuiManager>.Instance.speedIcon.timeText.text = ToolCollection.ToReadableString (time);
             if (Singleton<SaveGameManager>.Instance.minutesSinceTimeWarp > Singleton<SaveGameManager>.Instance.boosterTime.duration)
             {
                 CancelTimeWarp();
@@ -808,7 +808,7 @@ public class FloorManager : Singleton<FloorManager>
         Singleton<SaveGameManager>.Instance.CalculateMegaCoinTimeFree();
         TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeftFree);
         string tFreeCoins = LocalizationManager.GetTranslation("FREEIN");
-        Singleton<GuiManager>.Instance.shopWaitTime.text = "<sprite=1> "+tFreeCoins+"\n" + ToolCollection.ToReadableString(time, true);
+        Singleton<GuiManager>.Instance.shopWaitTime.text = "<sprite=1> "+tFreeCoins+"\n" + ToolCollection.ToReadableString(time);
         if (Singleton<SaveGameManager>.Instance.megaCoinsLeftFree <= 0)
         {
 
@@ -822,7 +822,7 @@ public class FloorManager : Singleton<FloorManager>
         Singleton<GuiManager>.Instance.shopWaitTimeContainer.SetActive(true);
         Singleton<SaveGameManager>.Instance.CalculateMegaCoinTime();
         TimeSpan tTime = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.megaCoinsLeft);
-        Singleton<GuiManager>.Instance.shopWaitTime.text = ToolCollection.ToReadableString(tTime, true);
+        Singleton<GuiManager>.Instance.shopWaitTime.text = ToolCollection.ToReadableString(tTime);
         if (Singleton<SaveGameManager>.Instance.megaCoinsLeft <= 0)
         {
             PlayerPrefs.DeleteKey("megaCoinsTime");
@@ -1067,17 +1067,17 @@ public class FloorManager : Singleton<FloorManager>
         }
         else if (SingletonPermanent<GameManager>.Instance.currentMall == 1 && allFloors.Count == Singleton<SaveGameManager>.Instance.mallAvailableAfterFloor)
         {
-            Singleton<NotificationManager>.Instance.MakeNotification("NewMall", null, true);
+            Singleton<NotificationManager>.Instance.MakeNotification("NewMall");
         }
         else if (SingletonPermanent<GameManager>.Instance.currentMall == 2 && allFloors.Count == Singleton<SaveGameManager>.Instance.mallAvailableAfterFloor)
         {
-            Singleton<NotificationManager>.Instance.MakeNotification("NewMall", null, true);
+            Singleton<NotificationManager>.Instance.MakeNotification("NewMall");
         }
         else if (!ToolCollection.ContainsKeyValue(Singleton<FloorManager>.Instance.productsUnlocked, tJustUnlockedSegmentID, tJustUnlockedProductID))
         {
             LeanTween.delayedCall(1f, delegate ()
             {
-                Singleton<NotificationManager>.Instance.MakeNotification("NewProduct", null, true);
+                Singleton<NotificationManager>.Instance.MakeNotification("NewProduct");
                 ToolCollection.Add(Singleton<FloorManager>.Instance.productsUnlocked, tJustUnlockedSegmentID, tJustUnlockedProductID);
             });
 
@@ -1092,7 +1092,7 @@ public class FloorManager : Singleton<FloorManager>
                 prestigeStar.SetActive(true);
                 prestigeNumber.text = Singleton<SaveGameManager>.instance.GetPrestige().ToString();
             }
-            Singleton<NotificationManager>.Instance.MakeNotification("TopFloor", null, true);
+            Singleton<NotificationManager>.Instance.MakeNotification("TopFloor");
         }
         //Apply changes
         allFloors[allFloors.Count - 1].CalculateCashierLevel();
@@ -1137,7 +1137,7 @@ public class FloorManager : Singleton<FloorManager>
         //Save Score to Google
         if (SingletonPermanent<GooglePlayManager>.Instance.loggedIn)
         {
-            SingletonPermanent<GooglePlayManager>.Instance.PostScoreTotalFloors(SingletonPermanent<GameManager>.Instance.GetFloorCount(), null);
+            SingletonPermanent<GooglePlayManager>.Instance.PostScoreTotalFloors(SingletonPermanent<GameManager>.Instance.GetFloorCount());
         }
     }
     public void AddFloor(int pCustomerNum = 0, int pStockLevel = 1, int pCashierLevel = 1, int pProductLevel = 0, int pStockFill = 1, int pCashierAdvance = 0, int pProductID = -1, int pSegmentID = -1)
