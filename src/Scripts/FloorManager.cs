@@ -760,7 +760,7 @@ public class FloorManager : Singleton<FloorManager>
             Singleton<GuiManager>.Instance.bonusIcon.timeText.text = str;
             if (!Singleton<SaveGameManager>.Instance.spinnerTimer.IsRunning)
             {
-                CancelSpinner(); ;
+                CancelSpinner();
             }
         }
         else
@@ -1285,8 +1285,7 @@ public class FloorManager : Singleton<FloorManager>
 
     public void StartCustomerLoop()
     {
-        int tInterval = newCustomerInterval;
-        Stepper custStepper = new Stepper(tInterval, false, new Action(StartCustomerLoop));
+        new Stepper(newCustomerInterval, false, StartCustomerLoop);
         customerNumber = UnityEngine.Random.Range(1, customerMax);
         Transform tTransform = PathologicalGames.PoolManager.Pools["Assets"].Spawn(Singleton<FloorManager>.Instance.GetRandomCustomerName());
         CustomerBase cus = tTransform.gameObject.GetComponent<CustomerBase>();
@@ -1367,7 +1366,7 @@ public class FloorManager : Singleton<FloorManager>
         else
         {
 
-            int tFloorNumber = (int)currentElevatorFloor;
+            int tFloorNumber = currentElevatorFloor;
             new Stepper(0, false, delegate
             {
                 allFloors[tFloorNumber].SetFloorTextColor(true);
@@ -1419,7 +1418,7 @@ public class FloorManager : Singleton<FloorManager>
         }
         else
         {
-            int tFloorNumber = (int)currentElevatorFloor;
+            int tFloorNumber = currentElevatorFloor;
             new Stepper(0, false, delegate
             {
                 allFloors[tFloorNumber].SetFloorTextColor(false);
