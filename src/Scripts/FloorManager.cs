@@ -739,8 +739,7 @@ public class FloorManager : Singleton<FloorManager>
             Singleton<SaveGameManager>.Instance.elevatorBurnTimer.CalculateTime();
             Singleton<GuiManager>.Instance.elevatorIcon.gameObject.SetActive(true);
             TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.elevatorBurnTimer._timeLeft);
-            string str = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
-            Singleton<GuiManager>.Instance.elevatorIcon.timeText.text = str;
+            Singleton<GuiManager>.Instance.elevatorIcon.timeText.text = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
             if (!Singleton<SaveGameManager>.Instance.elevatorBurnTimer.IsRunning)
             {
                 Singleton<GuiManager>.Instance.elevatorIcon.gameObject.SetActive(false);
@@ -756,8 +755,7 @@ public class FloorManager : Singleton<FloorManager>
             Singleton<FloorManager>.Instance.signSpinner.gameObject.SetActive(true);
 			Singleton<GuiManager>.Instance.bonusIcon.gameObject.SetActive(true);
             TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.spinnerTimer._timeLeft);
-            string str = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
-            Singleton<GuiManager>.Instance.bonusIcon.timeText.text = str;
+            Singleton<GuiManager>.Instance.bonusIcon.timeText.text = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
             if (!Singleton<SaveGameManager>.Instance.spinnerTimer.IsRunning)
             {
                 CancelSpinner();
@@ -777,7 +775,6 @@ public class FloorManager : Singleton<FloorManager>
             Singleton<GuiManager>.Instance.speedIcon.gameObject.SetActive(true);
             Singleton<GuiManager>.Instance.speedIcon.multiText.text = "x" + Singleton<SaveGameManager>.Instance.boosterTime.factor;
             TimeSpan time = TimeSpan.FromMinutes(Singleton<SaveGameManager>.Instance.timeWarpLeft);
-            string str = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
 			Singleton<GuiManager>.Instance.speedIcon.timeText.text = ToolCollection.ToReadableString (time);
             if (Singleton<SaveGameManager>.Instance.minutesSinceTimeWarp > Singleton<SaveGameManager>.Instance.boosterTime.duration)
             {
@@ -1226,10 +1223,6 @@ public class FloorManager : Singleton<FloorManager>
             newFloor.localPosition = tNewFloor.localPosition + Vector3.up * floorHeight / 2;
             Singleton<GuiManager>.Instance.prestigeButton.SetActive(false);
         }
-        //Calculate Floor Costs
-        int tFloorCount = allFloors.Count - 1;
-        int tRestockQuantityExponent = Mathf.FloorToInt(tFloorCount / 4f);
-        int tStandArchitectureFloor = tFloorNumber - (tRestockQuantityExponent * 4);
 
         //Get Floor Price
         newFloorCost.CreateFromString(Singleton<ValueLibrary>.Instance.mallLibrary.allFloorValues[allFloors.Count - 1].costNextFloor);
