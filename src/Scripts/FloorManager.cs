@@ -458,18 +458,18 @@ public class FloorManager : Singleton<FloorManager>
 
     public string GetFloorConfig()
     {
-        string tS = string.Empty;
+        string tConfig = string.Empty;
 
         for (int i = 0; i < allFloors.Count; i++)
         {
             int tProduct = ToolCollection.GetProductIDbyIndex(allFloors[i].segmentID, allFloors[i].productID);
-            tS += tProduct.ToString();
+            tConfig += tProduct.ToString();
             if (i < allFloors.Count - 1)
             {
-                tS += ",";
+                tConfig += ",";
             }
         }
-        return tS;
+        return tConfig;
     }
     public int GetShelfCount()
     {
@@ -551,7 +551,7 @@ public class FloorManager : Singleton<FloorManager>
 
             BigMoney tTimeWarpIncome = new BigMoney();
 
-            string tGap = ToolCollection.ToReadableString(Singleton<SaveGameManager>.Instance.idleTime);
+            string tIdleTime = ToolCollection.ToReadableString(Singleton<SaveGameManager>.Instance.idleTime);
 
             BigMoney tIncome = new BigMoney();
             tIncome.CreateFromString(idleMoney.GetString());
@@ -576,11 +576,11 @@ public class FloorManager : Singleton<FloorManager>
             tIncomeSum.Add(tTimeWarpIncome);
 
             //Calculate multiplied income
-            BigMoney tIncomeMillion = new BigMoney();
-            tIncomeMillion.CreateFromString(tIncomeSum.GetString());
-            tIncomeMillion.Multiply(Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier);
+            BigMoney tIncomeMultiplied = new BigMoney();
+            tIncomeMultiplied.CreateFromString(tIncomeSum.GetString());
+            tIncomeMultiplied.Multiply(Singleton<ValueLibrary>.Instance.mallLibrary.idleCashMultiplier);
 
-            Singleton<GuiManager>.Instance.IdlePopUp(tGap, "<sprite=0>"+tIncome.GetNumberString(false), "<sprite=0>"+tTimeWarpIncome.GetNumberString(false), "<sprite=0>"+tIncomeSum.GetNumberString(false), "<sprite=0>"+tIncomeMillion.GetNumberString(false), tIncome, tIncomeMillion);
+            Singleton<GuiManager>.Instance.IdlePopUp(tIdleTime, "<sprite=0>"+tIncome.GetNumberString(false), "<sprite=0>"+tTimeWarpIncome.GetNumberString(false), "<sprite=0>"+tIncomeSum.GetNumberString(false), "<sprite=0>"+tIncomeMultiplied.GetNumberString(false), tIncome, tIncomeMultiplied);
         }
 
         
@@ -618,15 +618,15 @@ public class FloorManager : Singleton<FloorManager>
             for (int i = 0; i < Singleton<SaveGameManager>.Instance.mall.allFloors.Count; i++)
             {
                 int tAscentLength = customerAscentDuration;
-                int tCalculatedFloors = Mathf.RoundToInt(Singleton<SaveGameManager>.Instance.allFakeFloors[i].minSizeStockCustomer);
+                int tAscendingCustomers = Mathf.RoundToInt(Singleton<SaveGameManager>.Instance.allFakeFloors[i].minSizeStockCustomer);
                 int tWaitingTime = Mathf.RoundToInt(Singleton<SaveGameManager>.Instance.allFakeFloors[i].netCashDuration * 100f);
                 int tCashierAdvance = Singleton<SaveGameManager>.Instance.allFakeFloors[i].randomCashStart;
-                for (int j = 0; j < tCalculatedFloors; j++)
+                for (int j = 0; j < tAscendingCustomers; j++)
                 {
-                    int tValue = tCashierAdvance + j * tWaitingTime;
-                    if (tValue < tAscentLength)
+                    int tSteps = tCashierAdvance + j * tWaitingTime;
+                    if (tSteps < tAscentLength)
                     {
-                        allFloors[i].AddAscendingCustomer(tValue);
+                        allFloors[i].AddAscendingCustomer(tSteps);
                     }
                 }
             }
@@ -638,18 +638,18 @@ public class FloorManager : Singleton<FloorManager>
                     //How long had customers to run down?
                     int tDuration = (i + 2) * Singleton<FloorManager>.Instance.customerAscentDuration;
                     //Take the idle time per missed customer
-                    int tDivider = Mathf.RoundToInt(Singleton<SaveGameManager>.Instance.allFakeFloors[i].timeSinceRestock / (Singleton<SaveGameManager>.Instance.allFakeFloors[i].angrycustomers + 1));
-                    int tInterval = Mathf.RoundToInt((tDuration / tDivider));
-                    for (int j = 0; j < tInterval; j++)
+                    int tTimePerCustomer = Mathf.RoundToInt(Singleton<SaveGameManager>.Instance.allFakeFloors[i].timeSinceRestock / (Singleton<SaveGameManager>.Instance.allFakeFloors[i].angrycustomers + 1));
+                    int tAngryCustomers = Mathf.RoundToInt((tDuration / tTimePerCustomer));
+                    for (int j = 0; j < tAngryCustomers; j++)
                     {
-                        allFloors[i].AddDescendingCustomerProduct((j + 1) * tDivider);
+                        allFloors[i].AddDescendingCustomerProduct((j + 1) * tTimePerCustomer);
                     }
                 }
             }
             //Spawn Customers
-            int tNumber = Mathf.RoundToInt((Singleton<FloorManager>.Instance.customerAscentDuration * 1.45f));
+            int tStreetAndAscentTime = Mathf.RoundToInt((Singleton<FloorManager>.Instance.customerAscentDuration * 1.45f));
             int tIntervalStreet = Singleton<FloorManager>.Instance.newCustomerInterval;
-            int tCustomerCount = Mathf.FloorToInt((tNumber / tIntervalStreet));
+            int tCustomerCount = Mathf.FloorToInt((tStreetAndAscentTime / tIntervalStreet));
             for (int i = 0; i < tCustomerCount; i++)
             {
                 Transform tTransform = PathologicalGames.PoolManager.Pools["Assets"].Spawn(GetRandomCustomerName());
@@ -855,22 +855,22 @@ public class FloorManager : Singleton<FloorManager>
         idleMoney.CreateFromString("0");
         float tElevatorCapacityLeft = elevatorLevel;
         float tIntervalRun = newCustomerInterval / 100f;
-        bool tNullAlert = false;
+        bool tCapacityAlert = false;
         for (int i = 0; i < tNumberOfFloors; i++)
         {
-            if (tElevatorCapacityLeft <= 0 && !tNullAlert)
+            if (tElevatorCapacityLeft <= 0 && !tCapacityAlert)
             {
                 elevatorAlertFloor = i;
             }
             if (tElevatorCapacityLeft <= 0 && !SingletonPermanent<GameManager>.Instance.noCapacity)
             {
-                tNullAlert = true;
+                tCapacityAlert = true;
             }
             int tProductsAvailable = allFloors[i].stockLevel;
             float tCashierDuration = allFloors[i].cashierDuration;
             float tRoundTime = (tCashierDuration + Singleton<FloorManager>.Instance.handOutProductTime + Singleton<FloorManager>.Instance.queueMoveTime) / 100f;
             float tInterval = Mathf.Max(tRoundTime, tIntervalRun);
-            float tMaxInterval = tDownTime / tInterval;
+            float tMaxRounds = tDownTime / tInterval;
             float tRoundTimeSum = tInterval * tProductsAvailable;
             float tNewFloorTime = Mathf.Max((tDownTime - tRoundTimeSum), 0);
             float tOldFloorTime = tDownTime - tNewFloorTime;
@@ -880,11 +880,11 @@ public class FloorManager : Singleton<FloorManager>
             float tCapacity = 0;
             if (SingletonPermanent<GameManager>.Instance.noCapacity)
             {
-                tCapacity = Mathf.Min(tProductsAvailable, tMaxInterval, tCalculatedMaxProducts);
+                tCapacity = Mathf.Min(tProductsAvailable, tMaxRounds, tCalculatedMaxProducts);
             }
             else
             {
-                tCapacity = Mathf.Min(tProductsAvailable, tMaxInterval, tCalculatedMaxProducts, tElevatorCapacityLeft);
+                tCapacity = Mathf.Min(tProductsAvailable, tMaxRounds, tCalculatedMaxProducts, tElevatorCapacityLeft);
             }
 
             if (tCapacity < 0)
@@ -909,7 +909,7 @@ public class FloorManager : Singleton<FloorManager>
                 idleMoney.Add(tIdle);
             }
         }
-        UpdateElevatorCapacity(tNullAlert);
+        UpdateElevatorCapacity(tCapacityAlert);
         if (SingletonPermanent<GameManager>.Instance.premiumIdle)
         {
             idleMoney.Multiply(7200f * Singleton<ValueLibrary>.Instance.mallLibrary.idleMoneyFraction);
@@ -919,16 +919,16 @@ public class FloorManager : Singleton<FloorManager>
             idleMoney.Multiply(3600f * Singleton<ValueLibrary>.Instance.mallLibrary.idleMoneyFraction);
         }
         idleMoney.Multiply(1f / tDownTime);
-        IDLETREND tCalculatedIdle = IDLETREND.SAME;
+        IDLETREND tIdleTrend = IDLETREND.SAME;
         if (idleMoney.IsGreater(tLastIdle))
         {
-            tCalculatedIdle = IDLETREND.HIGHER;
+            tIdleTrend = IDLETREND.HIGHER;
         }
         else if(tLastIdle.IsGreater(idleMoney) && !SingletonPermanent<GameManager>.Instance.noCapacity)
         {
-            tCalculatedIdle = IDLETREND.LOWER;
+            tIdleTrend = IDLETREND.LOWER;
         }
-        Singleton<GuiManager>.Instance.UpdateIdleCash(tCalculatedIdle);
+        Singleton<GuiManager>.Instance.UpdateIdleCash(tIdleTrend);
     }
     public void UpdateMoney()
     {
@@ -1144,7 +1144,7 @@ public class FloorManager : Singleton<FloorManager>
         FloorBase tNewFloorBase = tNewFloor.gameObject.GetComponent<FloorBase>();
         allFloors.Add(tNewFloorBase);
         tNewFloor.localPosition = new Vector3(0f, (tFloorNumber + 1) * floorHeight, 0f);
-        int tNewProduct = ToolCollection.GetProductSegmentByID(tFloorNumber + 1);
+        int tNewSegment = ToolCollection.GetProductSegmentByID(tFloorNumber + 1);
         int tFloorNr = tFloorNumber + 1;
         switch (tFloorNr)
         {
@@ -1194,9 +1194,9 @@ public class FloorManager : Singleton<FloorManager>
                 SetBanner(BANNERTYPE.NONE);
                 break;
         }
-        if (!ToolCollection.ContainsKeyValue(Singleton<FloorManager>.Instance.productsUnlocked, tNewProduct, -1))
+        if (!ToolCollection.ContainsKeyValue(Singleton<FloorManager>.Instance.productsUnlocked, tNewSegment, -1))
         {
-            ToolCollection.Add(Singleton<FloorManager>.Instance.productsUnlocked, tNewProduct, -1);
+            ToolCollection.Add(Singleton<FloorManager>.Instance.productsUnlocked, tNewSegment, -1);
             UpdateCustomerPool();
         }
         tNewFloorBase.InitFloor(tFloorNumber, pCustomerNum, pStockLevel, pCashierLevel, pProductLevel, pStockFill, pCashierAdvance, pProductID, pSegmentID);
@@ -1428,7 +1428,7 @@ public class FloorManager : Singleton<FloorManager>
         }
 
     }
-    public PolyLine GetDescentPath(Vector3 pStartTransform, FloorBase pFloor)
+    public PolyLine GetDescentPath(Vector3 pStartPosition, FloorBase pFloor)
     {
         PolyLine tPath = new PolyLine();
         List<Vector3> tPoints = new List<Vector3>();
@@ -1438,7 +1438,7 @@ public class FloorManager : Singleton<FloorManager>
         int tIndex = allFloors.IndexOf(pFloor);
 
         //Add custom start
-        tPoints.Add(pStartTransform);
+        tPoints.Add(pStartPosition);
 
         //Add all remaining upwards escalator rides
         for (int i = tIndex; i >= 0; i--)
