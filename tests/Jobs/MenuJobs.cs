@@ -39,7 +39,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job15_SettingsSwitchMusicSoundNotificationsLanguageAndKeepThem()
+    public void SettingsSwitchMusicSoundNotificationsLanguageAndKeepThem()
     {
         Play.ToMall(true);
         Play.Do("click SettingsPopUp", "click ToggleMusic", "click ToggleSound", "click ToggleNotifications", "click Language", "click Select");
@@ -57,7 +57,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job16_CloudLoadBringsBackTheCloudSaveAndSavingNeedsTheServer()
+    public void CloudLoadBringsBackTheCloudSaveAndSavingNeedsTheServer()
     {
         TwoFloorsCloudSaved();
         Play.Do("wait 20", "click BuyFloor", "wait 2");
@@ -71,7 +71,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job17_ShareFeedbackPrivacyFacebookLeaderboardsAndRateReachTheDevice()
+    public void ShareFeedbackPrivacyFacebookLeaderboardsAndRateReachTheDevice()
     {
         Play.ToMall(true);
         string tShown = Printed("click SettingsPopUp", "click Share", "click FeedBackButton", "click PrivacyButton", "click Facebook", "click ShowLeaderboards", "click RateButton");
@@ -85,7 +85,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job18_EscapeClosesAPopUpThenAsksToQuitAndQuitSaves()
+    public void EscapeClosesAPopUpThenAsksToQuitAndQuitSaves()
     {
         Play.ToMall(true);
         Play.Do("click SettingsPopUp", "key escape");
@@ -100,7 +100,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job19_NoticesQueueAndCloseAfterFourSecondsUnlessTheyStay()
+    public void NoticesQueueAndCloseAfterFourSecondsUnlessTheyStay()
     {
         TwoFloorsCloudSaved();
         Assert.Contains("Notifications/SaveSuccess", Play.Do("show Notifications"));
@@ -114,7 +114,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job20_PushNoticesSetWhenTheAppLeavesAndCancelledOnReturn()
+    public void PushNoticesSetWhenTheAppLeavesAndCancelledOnReturn()
     {
         Play.ToMall(true);
         Play.Do("focus off");
@@ -128,7 +128,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job21_DragScrollsTheMallWithinItsBounds()
+    public void DragScrollsTheMallWithinItsBounds()
     {
         Play.ToMall(true);
         Play.Do("click SetSpeed25", "wait 20", "click BuyFloor", "wait 20", "click BuyFloor", "click SetSpeed1");
@@ -146,7 +146,7 @@ public class MenuJobs
     }
 
     [Fact]
-    public void Job22_CustomerGroupsUnlockForEnoughCash()
+    public void CustomerGroupsUnlockForEnoughCash()
     {
         Play.ToMall(true);
         Play.Do("click SetSpeed25", "wait 20", "click SetSpeed1", "click CustomerPopUp", "click BuyButton 2");
